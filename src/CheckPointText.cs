@@ -1,0 +1,79 @@
+using UnityEngine;
+
+public class CheckPointText : MonoBehaviour
+{
+	public UILabel labelBonus;
+
+	public UILabel labelMain;
+
+	public UIPlayTween playTween;
+
+	public TweenAlpha alphaLabel;
+
+	public TweenAlpha alphaBG;
+
+	public TweenWidth widthBG;
+
+	public AudioSource sound;
+
+	public void onEnter(float _time)
+	{
+		if (labelBonus != null)
+		{
+			var num = (int)(_time / 60f);
+			var num2 = (int)(_time % 60f);
+			// Hundredths come from the fractional part; 75.34 gives minutes 1, seconds 15,
+			// hundredths 34, shown "+1:15:34".
+			var num3 = (int)((_time - (int)_time) * 100f);
+			var text = (num3 >= 10) ? (string.Empty + num3) : ("0" + num3);
+			var text2 = string.Empty + num;
+			var text3 = (num2 >= 10) ? (string.Empty + num2) : ("0" + num2);
+			var text4 = "+" + text2 + ":" + text3 + ":" + text;
+			// Under a minute the minutes field is dropped, so 15.34 shows "+15:34".
+			if (num == 0)
+			{
+				text4 = "+" + text3 + ":" + text;
+			}
+			labelBonus.text = text4;
+		}
+		alphaBG.delay = 0f;
+		widthBG.delay = 0f;
+		// Entering grows the background first and fades the label in after 0.2s; exiting reverses
+		// that order.
+		alphaLabel.delay = 0.2f;
+		playTween.playDirection = AnimationOrTween.Direction.Forward;
+		playTween.Play(true);
+		sound.Play();
+	}
+
+	public void onEnter(string text)
+	{
+		labelMain.text = text;
+		alphaBG.delay = 0f;
+		widthBG.delay = 0f;
+		alphaLabel.delay = 0.2f;
+		playTween.playDirection = AnimationOrTween.Direction.Forward;
+		playTween.Play(true);
+		sound.Play();
+	}
+
+	public void onExit()
+	{
+		alphaBG.delay = 0.4f;
+		widthBG.delay = 0.4f;
+		alphaLabel.delay = 0f;
+		playTween.playDirection = AnimationOrTween.Direction.Reverse;
+		playTween.Play(true);
+	}
+
+	public void onFinish()
+	{
+		// Only a forward play completes into an exit, so the reverse play ending does not loop
+		// back.
+		var flag = playTween.playDirection == AnimationOrTween.Direction.Forward;
+		if (flag)
+		{
+			onExit();
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Intersection : MonoBehaviour {
+	public Intersection()
+	{
+
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Fetches its UITable and discards it; nothing else runs.
+/// </summary>
+public class MissionTable : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		UITable result = GetComponent<UITable>();
+
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Spike : MonoBehaviour {
+	
+	public void Destroy(){
+		Destroy( gameObject );
+	}
+	
+}

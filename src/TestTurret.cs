@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class TestTurret : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}
