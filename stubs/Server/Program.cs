@@ -1,0 +1,20 @@
+// Stand-in for the game's web server (and, later, the Photon cloud): one console program on 127.0.0.1.
+using System;
+using System.Threading;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		int port = WebServer.PortSetting();
+		WebServer web = new WebServer(port);
+		web.Start();
+		Console.WriteLine("web server stand-in on 127.0.0.1:" + port);
+		ManualResetEvent stop = new ManualResetEvent(false);
+		Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
+		AppDomain.CurrentDomain.ProcessExit += (s, e) => stop.Set();
+		stop.WaitOne();
+		web.Stop();
+		return 0;
+	}
+}

@@ -1,0 +1,73 @@
+// Stand-in for Unity 4 visuals as plain state holders: Renderer, Material, Camera, LineRenderer, ParticleSystem(+Renderer), Animator.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
+    }
+
+    public class Renderer : Component
+    {
+        Material mat;
+        public bool enabled { get; set; } = true;
+        public Material material { get { return mat ?? (mat = new Material()); } set { mat = value; } }
+    }
+
+    public class LineRenderer : Renderer
+    {
+        readonly List<Vector3> points = new List<Vector3>();
+        public void SetPosition(int index, Vector3 position)
+        {
+            while (points.Count <= index) points.Add(Vector3.zero);
+            points[index] = position;
+        }
+    }
+
+    public class ParticleSystemRenderer : Renderer
+    {
+        public float velocityScale { get; set; }
+    }
+
+    public class Camera : Behaviour { }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public float emissionRate { get; set; } = 10f;
+        public float startSpeed { get; set; } = 5f;
+        public float startLifetime { get; set; } = 5f;
+
+        public void Play() { Play(true); }
+        public void Play(bool withChildren) { Set(true, withChildren); }
+        public void Stop() { Stop(true); }
+        public void Stop(bool withChildren) { Set(false, withChildren); }
+
+        void Set(bool playing, bool withChildren)
+        {
+            if (!withChildren) { isPlaying = playing; return; }
+            var all = new List<ParticleSystem>();
+            gameObject.ComponentsInChildren(all);
+            foreach (ParticleSystem p in all) p.isPlaying = playing;
+        }
+    }
+
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<int, float> floats = new Dictionary<int, float>();
+        readonly HashSet<string> triggers = new HashSet<string>();
+
+        // Stable across runs (string.GetHashCode is not).
+        public static int StringToHash(string name)
+        {
+            uint h = 2166136261;
+            foreach (char c in name) h = (h ^ c) * 16777619;
+            return (int)h;
+        }
+
+        public void SetFloat(int id, float value) { floats[id] = value; }
+        public void SetTrigger(string name) { triggers.Add(name); }
+    }
+}
