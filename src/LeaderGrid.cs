@@ -138,6 +138,7 @@ public class LeaderGrid : MonoBehaviour {
 
     void Awake()
     {
+        currentTag = -1;
         if (this.boardContainer == null)
         {
             this.boardContainer = new BoardContainer();

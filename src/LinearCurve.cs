@@ -46,9 +46,6 @@ public class LinearCurve
         CurveKey left = list_key[leftKey];
         CurveKey right = list_key[rightKey];
 
-        if (left.y == 0)
-            return 0;
-
         float M = (right.y - left.y) / (right.x - left.x);
         float C = left.y - M * left.x;
 

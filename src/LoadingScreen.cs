@@ -174,8 +174,6 @@ public class LoadingScreen : MonoBehaviour
 				UnityEngine.Debug.Log("try to join lobby" + MultiplayerPan.lobbies [3].Name);
 				PhotonNetwork.JoinLobby(MultiplayerPan.lobbies [3]);
 			}
-			
-			StartCoroutine(LoadLevelAsync("InfiniteRun"));
 		}
 
         StartCoroutine(LoadLevelAsync("InfiniteRun"));
@@ -369,6 +367,7 @@ public class LoadingScreen : MonoBehaviour
 	}
 
 	public void onBackBtn(){
+        isLoadingMultiPlayer = false;
         gameObject.SetActive(false);
         backBtn.gameObject.SetActive(false);
         // Course 1 returns to course select. Any other course returns to car select.

@@ -10,10 +10,6 @@ public class MissionContainer : MonoBehaviour {
 	private const int DIAMOND_REWARD_LIMIT = 1000;
 	// Share of the bar filled per second of the animation.
 	private const float FILL_SPEED = 1.5f;
-	// MissionGrid reads the taken flag of the last three daily nodes (Ids 25-27) at
-	// ShieldUsed, BackgunUsed and MaingunUsed (27-29); every other node reads the flag at its Id.
-	private const int FIRST_SHIFTED_DAILY_ID = 25;
-	private const int SHIFTED_DAILY_OFFSET = 2;
 
 	public UILabel labelDescr;
 	public UILabel labelProgress;
@@ -98,8 +94,7 @@ public class MissionContainer : MonoBehaviour {
 		}
 		node.isRewardTaken = true;
 		if (node.isDailyMission) {
-			int flag = node.Id >= FIRST_SHIFTED_DAILY_ID ? node.Id + SHIFTED_DAILY_OFFSET : node.Id;
-			MissionGrid.hasDailyRewardTaken[flag] = true;
+			MissionGrid.hasDailyRewardTaken[node.Id] = true;
 		} else {
 			MissionGrid.hasRewardTaken[node.Id] = true;
 		}

@@ -203,6 +203,8 @@ public class MissionGrid : MonoBehaviour {
 	public void loadGrid(){
 
 		// Fills hasDailyReward and hasMainReward, which decide the starting tab below.
+		hasDailyReward = false;
+		hasMainReward = false;
 		initMissionData();
 
 		// Destroy only takes effect at the end of the frame, so old rows still exist while new
@@ -416,9 +418,9 @@ public class MissionGrid : MonoBehaviour {
 		missions.Add(new MissionNode(missions.size - tempInt, "FINISH 5 MULTIPLAYER RACE", 10000, false, hasDailyRewardTaken[RankSXK], false, DailyMultiplayerPlayed, 5, missions.size + 1, BOOL_DAILY));
 		missions.Add(new MissionNode(missions.size - tempInt, "FINISH 20 MULTIPLAYER RACE", 50000, false, hasDailyRewardTaken[ReachSpeed], false, DailyMultiplayerPlayed, 20, 0, BOOL_DAILY));
 
-		missions.Add(new MissionNode(missions.size - tempInt, "DESTROY 1 OPPONENT PLAYER CAR", 5000, false, hasDailyRewardTaken[ShieldUsed], true, DailyOpponentDestroyed, 1, missions.size + 1, BOOL_DAILY));
-		missions.Add(new MissionNode(missions.size - tempInt, "DESTROY 5 OPPONENT PLAYER CAR", 10000, false, hasDailyRewardTaken[BackgunUsed], false, DailyOpponentDestroyed, 5, missions.size + 1, BOOL_DAILY));
-		missions.Add(new MissionNode(missions.size - tempInt, "DESTROY 10 OPPONENT PLAYER CAR", 20000, false, hasDailyRewardTaken[MaingunUsed], false, DailyOpponentDestroyed, 10, 0, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - tempInt, "DESTROY 1 OPPONENT PLAYER CAR", 5000, false, hasDailyRewardTaken[RocketDamageCount], true, DailyOpponentDestroyed, 1, missions.size + 1, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - tempInt, "DESTROY 5 OPPONENT PLAYER CAR", 10000, false, hasDailyRewardTaken[RocketUsed], false, DailyOpponentDestroyed, 5, missions.size + 1, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - tempInt, "DESTROY 10 OPPONENT PLAYER CAR", 20000, false, hasDailyRewardTaken[ShieldUsed], false, DailyOpponentDestroyed, 10, 0, BOOL_DAILY));
 
         // Only chain heads are walked; later tiers are reached through childMission.
         foreach (MissionNode node in missions){
@@ -446,8 +448,6 @@ public class MissionGrid : MonoBehaviour {
 
                 if (node.isDailyMission)
                 {
-                    // These flags are only ever set to true, never cleared, so they carry over to
-                    // the next loadGrid call on the same object.
                     hasDailyReward = true;
                 }
                 else

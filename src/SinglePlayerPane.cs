@@ -52,6 +52,9 @@ public class SinglePlayerPane : MonoBehaviour {
 		for(int i = 0; i < CarInfo.BaseStates.Length; i++){
 			if(CarInfo.BaseStates[i].isUnlocked){
 				availableCar.Add(i);
+				if(i == CarInfo.selectedCar){
+					iterator = availableCar.size - 1;
+				}
 			}
 		}
 		

@@ -122,6 +122,7 @@ public class StageMaster : MonoBehaviour {
     }
     //called locally when player destroy opponent
     public void PlayPlayerKill(string who){
+        opponentDestroyCount++;
         if(CountdownTimer.instance!=null){
             CountdownTimer.instance.addBonusTime("PLAYERKILL BONUS",20);
         }
@@ -464,6 +465,8 @@ public class StageMaster : MonoBehaviour {
         Debug.Log("update mission var called");
         if(isMultiplayer){
             MissionGrid.list_dailymissionVar[0]+=opponentDestroyCount;
+            MissionGrid.list_dailymissionVar[MissionGrid.DailyMultiplayerPlayed]++;
+            MissionGrid.list_missionVar[MissionGrid.MulPlayerOpponentCarDestroyed]+=opponentDestroyCount;
             // Daily slots 9 and 10, 12, and mission slot 36 keep the best value seen. The other
             // slots add up across races.
             if(MissionGrid.list_dailymissionVar[9]<nukeDodged){MissionGrid.list_dailymissionVar[9]=nukeDodged;}

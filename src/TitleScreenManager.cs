@@ -34,6 +34,7 @@ public class TitleScreenManager : MonoBehaviour {
                 InfinityOnlineManager.currentRoomPos = 0;
 
             } else {
+                MultiplayerPan.flg_kicked = false;
                 PhotonNetwork.LeaveRoom();
                 InfinityOnlineManager.currentRoomPos = 0;
             }

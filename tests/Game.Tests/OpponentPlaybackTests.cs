@@ -1,0 +1,15 @@
+using Xunit;
+
+public class OpponentPlaybackTests
+{
+	[Fact]
+	public void ACarLeavingTheCentreLaneMovesBetweenItsKeys()
+	{
+		LinearCurve curve = new LinearCurve();
+		curve.addKey(new LinearCurve.CurveKey(0f, 0f));
+		curve.addKey(new LinearCurve.CurveKey(1f, 4f));
+		curve.addKey(new LinearCurve.CurveKey(2f, 4f));
+		Assert.Equal(2f, curve.evaluate(0.5f), 3);
+		Assert.Equal(4f, curve.evaluate(1.5f), 3);
+	}
+}
