@@ -64,7 +64,7 @@ public static class Program
 		throw new ArgumentException("no type " + name);
 	}
 
-	// "TYPE.METHOD" or "TYPE[OBJECT].METHOD" picks the active component of that type (on that object).
+	// "TYPE.METHOD" or "TYPE[OBJECT].METHOD" picks the component of that type (on that object), an active one first.
 	static void Call(string target, string[] args)
 	{
 		int dot = target.LastIndexOf('.');
@@ -75,8 +75,10 @@ public static class Program
 			typeName = typeName.Substring(0, bracket);
 		}
 		Type type = FindType(typeName);
-		Component c = EngineHost.SceneObjects().Where(g => g.activeInHierarchy && (objectName == null || g.name == objectName))
-			.Select(g => g.GetComponent(type)).FirstOrDefault(x => x != null);
+		// A button reaches a hidden panel through its link, so an inactive one serves when no active one is there.
+		List<Component> found = EngineHost.SceneObjects().Where(g => objectName == null || g.name == objectName)
+			.Select(g => g.GetComponent(type)).Where(x => x != null).ToList();
+		Component c = found.FirstOrDefault(x => x.gameObject.activeInHierarchy) ?? found.FirstOrDefault();
 		if (c == null)
 			throw new ArgumentException("no active " + target.Substring(0, dot));
 		MethodInfo m = type.GetMethods(BindingFlags.Instance | BindingFlags.Public).First(x => x.Name == method && x.GetParameters().Length == args.Length);
@@ -99,17 +101,29 @@ public static class Program
 		GameObject go = new GameObject(string.Join("+", typeNames));
 		foreach (string name in typeNames)
 			go.AddComponent(FindType(name));
+		TestScripts.Prepare(go);
 	}
 
-	// The screen: the text of every active UILabel.
+	// The screen: the text of every active UILabel that is not faded out (its own or a parent's alpha 0).
 	public static List<string> Show()
 	{
 		List<string> lines = new List<string>();
 		foreach (GameObject g in EngineHost.SceneObjects()) {
 			UILabel label = g.GetComponent<UILabel>();
-			if (g.activeInHierarchy && label != null && label.enabled && !string.IsNullOrEmpty(label.text))
+			if (g.activeInHierarchy && label != null && label.enabled && !string.IsNullOrEmpty(label.text) && Visible(g.transform))
 				lines.Add("[" + g.name + "] " + label.text);
 		}
 		return lines;
+	}
+
+	static bool Visible(Transform t)
+	{
+		for (; t != null; t = t.parent) {
+			UIWidget widget = t.GetComponent<UIWidget>();
+			UIPanel panel = t.GetComponent<UIPanel>();
+			if ((widget != null && widget.alpha <= 0.001f) || (panel != null && panel.alpha <= 0.001f))
+				return false;
+		}
+		return true;
 	}
 }

@@ -14,6 +14,10 @@ public class AssultTechButton : MonoBehaviour {
 	public UILabel labelTech;
 	public UILabel labelCount;
 
+	void OnEnable() {
+		updateButton();
+	}
+
 	public void updateButton() {
 		int tech = RaceInfo.tech[slot];
 		labelTech.text = techNames[tech];

@@ -135,6 +135,7 @@ public class LoginMenu : MonoBehaviour {
 		Debug.Log("successfully login " + name);
 		UserInfo.username = name;
 		UserInfo.password = pass;
+		PhotonNetwork.playerName = name;
 		SaveDataManager.saveUser();
 
 		titleScreen.StartCoroutine(titleScreen.inboxGrid.checkForMessage(UserInfo.username));

@@ -1,4 +1,5 @@
-// Stand-in for PUN classic's PhotonNetwork: the members this game's scripts call. Offline: there is no server, so connecting fails.
+// Stand-in for PUN classic's PhotonNetwork: the members this game's scripts call. It talks to the relay (stubs/Server/Relay.cs);
+// with none running, connecting fails as Photon does offline.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,6 +26,22 @@ public static class PhotonNetwork
     }
 
     public static RoomInfo[] GetRoomList() { return PhotonClient.roomList; }
+
+    // The local player's name (player.name), as the others see it and as private messages find it. Default "".
+    public static string playerName
+    {
+        get { return player.name; }
+        set { player.name = value ?? ""; PhotonClient.Send("SetName"); }
+    }
+
+    // Not PUN: the stand-in for a chat service's private message. Reaches the client connected with that playerName, wherever
+    // it is (lobby or room), as the broadcast OnPrivateMessage(string senderName, object message); when nobody of that name is
+    // connected, this client gets OnPrivateMessageNotFound(string userName). The message: any value PUN can send (e.g. object[]).
+    public static bool SendPrivateMessage(string userName, object message)
+    {
+        if (!connected) { Debug.LogWarning("SendPrivateMessage failed: not connected."); return false; }
+        return PhotonClient.Send("PrivateMessage", userName, message);
+    }
 
     public static bool ConnectUsingSettings(string gameVersion)
     {

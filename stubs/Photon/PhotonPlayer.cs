@@ -9,6 +9,8 @@ public class PhotonPlayer
 
     internal PhotonPlayer(int actor) { this.actor = actor; }
 
+    public override string ToString() { return name != "" ? name : "#" + actor; }
+
     // Stores the values (PUN merges them into customProperties); in a room they also go to the others.
     public void SetCustomProperties(Hashtable propertiesToSet)
     {

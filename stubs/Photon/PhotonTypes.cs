@@ -36,4 +36,6 @@ public class PhotonStream
     internal PhotonStream(bool write, object[] incoming) { isWriting = write; data = incoming == null ? new List<object>() : new List<object>(incoming); }
     public void SendNext(object obj) { data.Add(obj); }
     public object ReceiveNext() { return next < data.Count ? data[next++] : null; }
+    internal int Count { get { return data.Count; } }
+    internal object[] ToArray() { return data.ToArray(); }
 }

@@ -7,6 +7,7 @@ public class PhotonView : MonoBehaviour
 {
     public int viewID;
     public object[] instantiationData;
+    public Component observed; // whose OnPhotonSerializeView is sent (the host sets it, as the inspector would; unset: the first component that has one)
     internal int ownerActor = -1; // -1 until first asked; 0 = scene view; else the owner's actor number
 
     // Scene views belong to this process unless it is in a room and not the master client.

@@ -11,7 +11,7 @@ public class RoomInfo
 
 public class Room : RoomInfo
 {
-    bool isOpen = true;
+    internal bool isOpen = true;
     public readonly Hashtable customProperties = new Hashtable();
 
     internal Room(string name, int playerCount, int maxPlayers) : base(name, playerCount, maxPlayers) { }

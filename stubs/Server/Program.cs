@@ -1,4 +1,4 @@
-// Stand-in for the game's web server (and, later, the Photon cloud): one console program on 127.0.0.1.
+// Stand-in for the game's web server and the Photon cloud (a relay): one console program on 127.0.0.1.
 using System;
 using System.Threading;
 
@@ -10,10 +10,14 @@ public static class Program
 		WebServer web = new WebServer(port);
 		web.Start();
 		Console.WriteLine("web server stand-in on 127.0.0.1:" + port);
+		Relay relay = new Relay(Relay.PortSetting());
+		relay.Start();
+		Console.WriteLine("photon relay stand-in on 127.0.0.1:" + relay.Port);
 		ManualResetEvent stop = new ManualResetEvent(false);
 		Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
 		AppDomain.CurrentDomain.ProcessExit += (s, e) => stop.Set();
 		stop.WaitOne();
+		relay.Stop();
 		web.Stop();
 		return 0;
 	}
