@@ -130,8 +130,7 @@ public static class Prefabs
 		body.mass = 20;
 		body.constraints = RigidbodyConstraints.FreezeAll;
 		if (networked) {
-			car.AddComponent<PhotonView>();
-			car.AddComponent<PhotoCarInit>();
+			car.AddComponent<PhotonView>().observed = car.AddComponent<PhotoCarInit>();
 		}
 		PlayerCar player = car.AddComponent<PlayerCar>();
 		car.AddComponent<PlayerTurnV2>();
@@ -162,6 +161,7 @@ public static class Prefabs
 			mainMuzzles[i] = Child(mainGun, "MainGunMuzzle" + i, i == 0 ? -0.4f : 0.4f, 0, 1).transform;
 			mainShells[i] = Particles(mainMuzzles[i].gameObject, "shell_001");
 			backMuzzles[i] = Child(backPivot, "BackGunMuzzle" + i, i == 0 ? -0.4f : 0.4f, 0, -1).transform;
+			backMuzzles[i].localRotation = Quaternion.Euler(0, 180, 0); // the back gun fires backward
 			backShells[i] = Particles(backMuzzles[i].gameObject, "shell_001");
 		}
 		RocketLauncher rocket = With<RocketLauncher>(car, "RocketLauncher", 0, 1.2f, 0);

@@ -104,16 +104,24 @@ public static class Program
 		TestScripts.Prepare(go);
 	}
 
-	// The screen: the text of every active UILabel that is not faded out (its own or a parent's alpha 0).
+	// The screen: the text of every active UILabel that is not faded out (its own or a parent's alpha 0), in the
+	// order of the scene's tree (a grid's rows as it lays them out).
 	public static List<string> Show()
 	{
 		List<string> lines = new List<string>();
-		foreach (GameObject g in EngineHost.SceneObjects()) {
-			UILabel label = g.GetComponent<UILabel>();
-			if (g.activeInHierarchy && label != null && label.enabled && !string.IsNullOrEmpty(label.text) && Visible(g.transform))
-				lines.Add("[" + g.name + "] " + label.text);
-		}
+		foreach (GameObject g in EngineHost.SceneObjects())
+			if (g.transform.parent == null)
+				Show(g.transform, lines);
 		return lines;
+	}
+
+	static void Show(Transform t, List<string> lines)
+	{
+		UILabel label = t.GetComponent<UILabel>();
+		if (t.gameObject.activeInHierarchy && label != null && label.enabled && !string.IsNullOrEmpty(label.text) && Visible(t))
+			lines.Add("[" + t.name + "] " + label.text);
+		foreach (Transform child in t)
+			Show(child, lines);
 	}
 
 	static bool Visible(Transform t)

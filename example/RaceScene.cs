@@ -62,7 +62,7 @@ public static class RaceScene
 		master.ItemManager.nucBomb = nuke;
 
 		GameObject photon = new GameObject("PhotonMain");
-		photon.AddComponent<PhotonView>();
+		photon.AddComponent<PhotonView>().viewID = 1; // scene views: the same distinct id in every process
 		PhotonMain photonMain = photon.AddComponent<PhotonMain>();
 		photonMain.nucBomb = nuke;
 		photonMain.isGenerateNPC = true;
@@ -124,6 +124,8 @@ public static class RaceScene
 		clock.mTimeLabel = Scenes.Label(clock.gameObject, "RaceTime");
 		HudReadout readout = With<HudReadout>(ui, "CarPosition");
 		readout.label = readout.gameObject.AddComponent<UILabel>();
+		readout.traffic = Scenes.Label(ui, "Traffic");
+		readout.techs = Scenes.Label(ui, "Techs");
 
 		Nitrogen_scr nitro = With<Nitrogen_scr>(ui, "NitroBar");
 		nitro.bar = nitro.gameObject.AddComponent<UISprite>();
@@ -149,6 +151,7 @@ public static class RaceScene
 		input.tech1 = MakeTechButton(ui, "TechButton1", 0);
 		input.tech2 = MakeTechButton(ui, "TechButton2", 1);
 		input.tech3 = MakeTechButton(ui, "TechButton3", 2);
+		input.tech3.gameObject.AddComponent<ThirdTechButton>(); // car 12's third slot only
 		input.repair = MakeTechButton(ui, "RepairButton", 3);
 
 		TrackMeter meter = With<TrackMeter>(ui, "TrackMeter");
@@ -165,10 +168,16 @@ public static class RaceScene
 		GameObject playerMini = Scenes.Add<UISprite>(meter.gameObject, "playerMiniCar").gameObject;
 		playerMini.AddComponent<MiniCarSprite>();
 		meterOnline.playerMiniCar = playerMini.transform;
+		With<RivalReadout>(ui, "Rivals").label = Scenes.Label(ui, "RivalCars");
 
 		// Banners: each plays its tweens forward, then back out (CheckPointText.onFinish), then hides.
 		master.CheckpointTag = Banner(ui, "CheckpointTag", "CHECKPOINT");
 		master.FinishTag = Banner(ui, "FinishTag", "");
+		// An online race's ranking so far (PhotonMain.ranking), shown with the finish banner.
+		MultiPlayerRanking ranking = With<MultiPlayerRanking>(master.FinishTag.gameObject, "Ranking");
+		ranking.list_displayName = new UILabel[5];
+		for (int i = 0; i < 5; i++)
+			ranking.list_displayName[i] = Scenes.Label(Scenes.Label(ranking.gameObject, "RankPlace" + i, (i + 1) + ".").gameObject, "RankName" + i);
 		master.WreckTag = Banner(ui, "WreckTag", "");
 		master.PlayerWreck = Banner(ui, "PlayerWreck", "");
 		master.KillPlayer = Banner(ui, "KillPlayer", "");
@@ -196,8 +205,12 @@ public static class RaceScene
 		tutorial.itemManager = master.ItemManager;
 		tutorial.equipTip = tutorial.tuneTip = tutorial.garageTip = tutorial.ingameTip = tutorial.MISC = new GameObject[0];
 		tutorial.listOfCurrentMission = new TweenAlpha[0];
-		tutorial.ingameTipList0 = new[] { Tip(ui, tutorial, "PRESS A OR D TO CHANGE LANES"),
-			Tip(ui, tutorial, "SPACE: NITRO   K: CHARGE   U I O: TECH   L: REPAIR") };
+		// The keys the player mapped (KeyMapper's order: left, right, charge, nitro, repair, tech 1-3).
+		if (KeyMapper.MappedKeys == null)
+			KeyMapper.setupDefaultKeys();
+		string K(int i) => KeyMapper.MappedKeys[i].ToString().ToUpperInvariant();
+		tutorial.ingameTipList0 = new[] { Tip(ui, tutorial, "PRESS " + K(0) + " OR " + K(1) + " TO CHANGE LANES"),
+			Tip(ui, tutorial, K(3) + ": NITRO   " + K(2) + ": CHARGE   " + K(5) + " " + K(6) + " " + K(7) + ": TECH   " + K(4) + ": REPAIR") };
 		tutorial.ingameTipList1 = new[] { Tip(ui, tutorial, "POLICE ARE COMING: RAM THEM FROM BEHIND", "callInPolice") };
 		tutorial.ingameTipList2 = new[] { Tip(ui, tutorial, "A HELICOPTER IS COMING: ROCKETS AND SHOCKWAVES BRING IT DOWN") };
 		tutorial.ingameTipList3 = new[] { Tip(ui, tutorial, "PICK UP ITEMS ON THE ROAD: BOOST, REPAIR KIT, BOMB, DIAMOND") };
@@ -310,16 +323,76 @@ public class HideAfterReverse : MonoBehaviour
 	}
 }
 
-// A HUD line for the console: where the player car is, how fast it goes and its HP.
+// HUD lines for the console: the player car (place, speed, HP, and nitro, turbo, shield, charge or wreck), the traffic,
+// police and helicopter around it with the wrecks so far, and the techs carried (what the tech rings show).
 public class HudReadout : MonoBehaviour
+{
+	public UILabel label, traffic, techs;
+	static readonly string[] techNames = { "TURBO", "SHOCKWAVE", "ROCKET", "SHIELD", "MAIN GUN", "BACK GUN", "REPAIR" };
+
+	void Update()
+	{
+		PlayerCar car = PlayerCar.instance;
+		StageMaster stage = StageMaster.current;
+		if (car == null || stage == null || CarGenerator.instance == null)
+			return;
+		float z = car.transform.position.z;
+		label.text = F("x {0:0.0}  z {1:0}  {2:0} MPH  HP {3:0}", car.transform.position.x, z, car.milePerHour, CarHP.currentHp)
+			+ (car.mNitro.isSpeedBoost() ? "  NITRO" : "") + (car.getTurbo() ? "  TURBO" : "") + (car.getShield() ? "  SHIELD" : "") + (car.isChargeBoosted() ? "  CHARGE" : "") + (car.isWrecked ? "  WRECKED" : "");
+
+		int cars = 0, police = 0;
+		Transform next = null, cop = null;
+		foreach (Car c in CarGenerator.instance.getListActiveNpcCar()) {
+			if (c.isWrecked() || c.transform.position.z <= z)
+				continue;
+			cars++;
+			if (next == null || c.transform.position.z < next.position.z)
+				next = c.transform;
+		}
+		foreach (PoliceCarV2 p in CarGenerator.instance.getListActivePolicecar()) {
+			if (p.isWrecked())
+				continue;
+			police++;
+			if (cop == null || Mathf.Abs(p.transform.position.z - z) < Mathf.Abs(cop.position.z - z))
+				cop = p.transform;
+		}
+		traffic.text = F("traffic ahead {0}", cars) + (next != null ? F(" (next {0:+0} m, x {1:0})", next.position.z - z, next.position.x) : "")
+			+ F("  police {0}", police) + (cop != null ? F(" ({0:+0;-0} m, x {1:0})", cop.position.z - z, cop.position.x) : "")
+			+ (Helicopter.instance != null && Helicopter.instance.gameObject.activeSelf ? F("  heli {0:+0;-0} m", Helicopter.instance.transform.position.z - z) : "")
+			+ F("  wrecked: cars {0} police {1} heli {2}", stage.carDestroyCount, stage.policeDestroyCount, stage.heliDestroyCount);
+
+		string carried = "";
+		foreach (int t in new[] { RaceInfo.tech[0], RaceInfo.tech[1], CarInfo.selectedCar == 12 ? RaceInfo.tech[2] : -1, 6 })
+			if (t >= 0)
+				carried += techNames[t] + " " + RaceInfo.techCountInRace[t] + "  ";
+		techs.text = carried.Trim();
+	}
+
+	static string F(string format, params object[] args)
+	{
+		return string.Format(System.Globalization.CultureInfo.InvariantCulture, format, args);
+	}
+}
+
+// A HUD line for the console in an online race: each other player's car as this client plays it back (OpponentCar),
+// and in a ranked race its marker on the progress map (TrackMeter_Multiplayer, 0% start to 100% finish).
+public class RivalReadout : MonoBehaviour
 {
 	public UILabel label;
 
 	void Update()
 	{
-		PlayerCar car = PlayerCar.instance;
-		if (car != null)
-			label.text = string.Format(System.Globalization.CultureInfo.InvariantCulture, "x {0:0.0}  z {1:0}  {2:0} MPH  HP {3:0}",
-				car.transform.position.x, car.transform.position.z, car.milePerHour, CarHP.currentHp);
+		System.Text.StringBuilder text = new System.Text.StringBuilder();
+		System.IFormatProvider f = System.Globalization.CultureInfo.InvariantCulture;
+		if (PhotonMain.instance != null)
+			foreach (OpponentCar car in PhotonMain.instance.list_opponentCar)
+				if (car != null)
+					text.AppendFormat(f, "{0}: x {1:0.0}  z {2:0}  HP {3:0}  ", car.name, car.transform.position.x, car.transform.position.z, car.currentHp);
+		TrackMeter_Multiplayer meter = TrackMeter_Multiplayer.instance;
+		if (meter != null && meter.enabled)
+			foreach (Transform mini in meter.opponentMiniCars)
+				if (mini.gameObject.activeSelf)
+					text.AppendFormat(f, "map {0:0}%  ", (mini.localPosition.y + 210) / 4.1f);
+		label.text = text.ToString().Trim();
 	}
 }

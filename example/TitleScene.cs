@@ -96,13 +96,6 @@ public static class TitleScene
 		multiPane = CarSelect("MultiCarSelectPanel", "Multi", false);
 		invitePane = CarSelect("InviteCarSelectPanel", "Invite", false);
 
-		GameObject chat = Obj(multiPane.gameObject, "ChatPanel");
-		chat.AddComponent<PhotonView>();
-		PhotonChat photonChat = chat.AddComponent<PhotonChat>();
-		photonChat.textBox = Label(chat, "ChatText");
-		photonChat.inputBox = Add<UIInput>(chat, "InputChat");
-		photonChat.scrollview = Add<UIScrollView>(chat, "ChatScroll");
-
 		GameObject course = Obj(root, "CoursePanel", false);
 		course.AddComponent<CourseSelectHelper>().singlePlayerPane = singlePane;
 		Buttons(course, "INFINITE RUN", "RANKED PVP", "INFINITE ONLINE", "BACK");
@@ -111,8 +104,23 @@ public static class TitleScene
 		LoadingScreen ls = loading.AddComponent<LoadingScreen>();
 		ls.label = Label(loading, "LoadingLabel");
 		ls.loadingTip = Label(loading, "LoadingTip").gameObject.AddComponent<LoadingTip>();
+		// The tip fades in with the panel (displayTip starts it from alpha 0).
+		Fade(ls.loadingTip.gameObject);
+		loading.GetComponent<UIPlayTween>().includeChildren = true;
 		ls.backBtn = Obj(loading, "LoadingBackBtn", false);
 		Label(ls.backBtn, "LoadingBack", "BACK");
+		// Back leaves the room too, as the 80 s timeout does (MultiplayerPan.leaveRoomNoKick, then onBackBtn).
+		List<EventDelegate> back = ls.backBtn.AddComponent<UIButton>().onClick;
+		On(back, Find<MultiplayerPan>(), "leaveRoomNoKick");
+		On(back, ls, "onBackBtn");
+
+		// The room chat, where the players in a room wait (a scene view: the same id in every process; PhotonMain 1).
+		GameObject chat = Obj(loading, "ChatPanel");
+		chat.AddComponent<PhotonView>().viewID = 2;
+		PhotonChat photonChat = chat.AddComponent<PhotonChat>();
+		photonChat.textBox = Label(chat, "ChatText");
+		photonChat.inputBox = Add<UIInput>(chat, "InputChat");
+		photonChat.scrollview = Add<UIScrollView>(chat, "ChatScroll");
 	}
 
 	static SinglePlayerPane CarSelect(string name, string prefix, bool single)
@@ -230,7 +238,7 @@ public static class TitleScene
 		}
 		shop.listGarageAssultBtn = garageSlots;
 
-		GameObject store = Obj(root, "InappPurchasePanel", false);
+		GameObject store = Panel(root, "InappPurchasePanel", false, true);
 		inapp = store.AddComponent<InappPurchasePan>();
 		Label(store, "StoreTitle", "STORE");
 		GameObject scroll = Scroll(store, "ItemScroll", out UIScrollBar bar);
@@ -330,6 +338,7 @@ public static class TitleScene
 		inbox.scrollview = scroll.GetComponent<UIScrollView>();
 		inbox.bar = bar;
 		inbox.newMSG = title.transform.Find("NewMessageIcon").GetComponent<UISprite>();
+		Label(inbox.newMSG.gameObject, "NewMessageText", "NEW MESSAGE");
 
 		GameObject row = new GameObject("InboxNode");
 		InboxNode node = row.AddComponent<InboxNode>();
@@ -337,6 +346,7 @@ public static class TitleScene
 		node.contentTag = Label(row, "InboxContent");
 		node.dateTag = Label(row, "InboxDate");
 		node.spriteNew = Sprite(row, "InboxNew");
+		Label(node.spriteNew.gameObject, "InboxNewText", "NEW");
 		inbox.Container = EngineHost.MakeAsset(row);
 
 		GameObject metScroll = Scroll(go, "PlayerMetScroll", out UIScrollBar metBar);
@@ -462,6 +472,7 @@ public static class TitleScene
 		for (int i = 0; i < letters.Length; i++) {
 			letters[i] = Sprite(widget.gameObject, name + ranks[i]);
 			letters[i].spriteName = "rank_" + ranks[i];
+			Label(letters[i].gameObject, name + ranks[i] + "Text", "RANK " + ranks[i]);
 		}
 		return widget;
 	}
@@ -501,12 +512,16 @@ public static class TitleScene
 		t.invitePopup = Popup(go, "InvitePopup", out t.invitationMsg);
 		t.userNotFoundPopup = Popup(go, "UserNotFoundPopup", out t.userNotfoundLabel);
 
-		t.lobbyDisplay = Obj(go, "LobbyDisplay", false);
+		// The players in the room, on the loading screen while it matchmakes.
+		t.lobbyDisplay = Obj(Named("LoadingScreen"), "LobbyDisplay");
+		RoomPlayers players = t.lobbyDisplay.AddComponent<RoomPlayers>();
+		players.nodes = new PlayerDisplayNode[5];
 		for (int i = 0; i < 5; i++)
 		{
-			PlayerDisplayNode node = Add<PlayerDisplayNode>(t.lobbyDisplay, "LobbyPlayer" + i);
+			PlayerDisplayNode node = players.nodes[i] = Add<PlayerDisplayNode>(t.lobbyDisplay, "LobbyPlayer" + i);
 			node.nameLabel = Label(node.gameObject, "LobbyPlayer" + i + "Name");
 			node.kickBtn = Label(node.gameObject, "LobbyPlayer" + i + "Kick", "KICK").gameObject;
+			node.gameObject.SetActive(false);
 		}
 		// Race-scene link: an idle, inactive item manager, so the wiring makes no live one here.
 		GameObject items = Obj(go, "RaceItemManager", false);
@@ -547,6 +562,9 @@ public static class TitleScene
 		ConfirmDialogue noCp = Dialogue(go, "GarageNoCpDialogue", "", false, inapp, "onEnter");
 		Find<StatsPanel>().noCpPromptPan = noCp;
 		Find<TuneMenu>().noEnoughCp = noCp;
+		// "GET MORE?" also opens the store's pack list, which says it is disabled.
+		On(shop.noEnoughCpDialogue.yesDelegates, inapp.GetComponent<PlayTweenPlayer>(), "onEnter");
+		On(noCp.yesDelegates, inapp.GetComponent<PlayTweenPlayer>(), "onEnter");
 	}
 
 	static ConfirmDialogue Dialogue(GameObject parent, string name, string message, bool okOnly, MonoBehaviour yesTarget, string yesMethod)
@@ -662,5 +680,23 @@ public static class TitleScene
 			if (g.name == name)
 				return g;
 		return null;
+	}
+}
+
+// The scene's lobby display: one PlayerDisplayNode per player in the room (name, ready state, the master's kick buttons).
+public class RoomPlayers : MonoBehaviour
+{
+	public PlayerDisplayNode[] nodes;
+
+	void Update()
+	{
+		PhotonPlayer[] players = PhotonNetwork.inRoom ? PhotonNetwork.playerList : new PhotonPlayer[0];
+		for (int i = 0; i < nodes.Length; i++) {
+			nodes[i].gameObject.SetActive(i < players.Length);
+			if (i < players.Length) {
+				nodes[i].player = players[i];
+				nodes[i].updateNode();
+			}
+		}
 	}
 }

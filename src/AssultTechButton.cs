@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// One equip slot: shows the tech in RaceInfo.tech[slot] and how many are owned; a click equips
-/// the next tech not already in another slot. Slot 2 is car 12's third slot (ThirdTechListener,
-/// SinglePlayerPane show it for that car only). Repair (6) is always carried and is not equipped.
+/// the next tech not shown in another slot. Slot 2 is car 12's third slot (ThirdTechListener,
+/// SinglePlayerPane show it for that car only); while it is hidden, a tech taken from it trades
+/// places, so the three slots never repeat a tech. Repair (6) is always carried and is not equipped.
 /// </summary>
 public class AssultTechButton : MonoBehaviour {
 
@@ -25,11 +26,13 @@ public class AssultTechButton : MonoBehaviour {
 	}
 
 	public void onClick() {
-		int tech = RaceInfo.tech[slot];
-		for (int i = 0; i < EQUIPABLE_TECHS; i++) {
+		int old = RaceInfo.tech[slot], tech = old;
+		do {
 			tech = (tech + 1) % EQUIPABLE_TECHS;
-			if (!isEquippedInOtherSlot(tech)) {
-				break;
+		} while (isShownInOtherSlot(tech));
+		for (int s = 0; s < RaceInfo.tech.Length; s++) {
+			if (RaceInfo.tech[s] == tech) {
+				RaceInfo.tech[s] = old;
 			}
 		}
 		RaceInfo.tech[slot] = tech;
@@ -37,9 +40,10 @@ public class AssultTechButton : MonoBehaviour {
 		updateButton();
 	}
 
-	private bool isEquippedInOtherSlot(int tech) {
+	private bool isShownInOtherSlot(int tech) {
+		bool thirdShown = CarInfo.currentCar == 12 || CarInfo.selectedCar == 12;
 		for (int s = 0; s < RaceInfo.tech.Length; s++) {
-			if (s != slot && RaceInfo.tech[s] == tech) {
+			if (s != slot && RaceInfo.tech[s] == tech && (s < 2 || thirdShown)) {
 				return true;
 			}
 		}

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// </summary>
 public class DamageRecord
 {
-	public string Killer;
+	public string Killer = string.Empty;
 	private Dictionary<string, int> record = new Dictionary<string, int>();
 
 	public void addDamage(string owner, int damage)

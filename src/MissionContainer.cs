@@ -24,7 +24,7 @@ public class MissionContainer : MonoBehaviour {
 		node = _node;
 		node.container = this;
 		labelDescr.text = node.descr;
-		labelReward.text = "REWARD: " + CpDisplay.getNumberWithCommas(node.reward) + (isDiamondReward() ? " DIAMOND" : "CP");
+		labelReward.text = "REWARD: " + CpDisplay.getNumberWithCommas(node.reward) + (isDiamondReward() ? " DIAMOND" : " CP");
 		updateNodeInfo();
 		fillBar.fillAmount = node.percentDone;
 	}

@@ -64,11 +64,15 @@ public class RocketLauncher : MonoBehaviour {
 
 		Transform found = null;
 		if (tag == "police") {
-			// Same pick as PlayerCar.onRocketButtonClick: the active police car furthest ahead.
+			// Same pick as PlayerCar.onRocketButtonClick: the active police car furthest ahead. That
+			// pick also counts a wreck still on the road; with no police car left to wreck, the
+			// rocket goes for the traffic, next in the order.
 			foreach (PoliceCarV2 police in CarGenerator.instance.getListActivePolicecar ())
 				if (!police.isWrecked () && police.transform.position.z > ownerZ
 				    && (found == null || police.transform.position.z > found.position.z))
 					found = police.transform;
+			if (found == null)
+				return findTarget ("car", ownerZ);
 		} else if (tag == "car") {
 			foreach (Car car in CarGenerator.instance.getListActiveNpcCar ())
 				if (!car.isWrecked () && car.transform.position.z > ownerZ

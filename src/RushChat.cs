@@ -1,8 +1,11 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Invitations between players. They travel as private messages through the Photon relay, which
-/// is not connected yet: for now RushChat keeps the invited room and shows the invitation popup;
+/// Invitations between players, as private messages through Photon. The player named in the invite
+/// menu's userNameField gets one when this client has joined the room InviteMenu.createRoomForInvite
+/// made: { room name, bet lobby (MultiplayerPan.lobbies index), betAmount, betDiamond }. A received
+/// invitation keeps the room and lobby here and the bet in RaceInfo.tempBet*, and shows the popup;
 /// accepting it is MultiplayerPan.onAcceptRequest, which joins roomName in lobbies[lobbyNumber].
 /// </summary>
 public class RushChat : MonoBehaviour {
@@ -12,8 +15,34 @@ public class RushChat : MonoBehaviour {
 
 	public static RushChat instance;
 
+	public InviteMenu inviteMenu;
+
 	void Awake() {
 		instance = this;
+	}
+
+	// The invite menu's room is joined: the named player is invited to it (the name is used once).
+	void OnJoinedRoom() {
+		string friend = inviteMenu.userNameField.value.Trim();
+		if (friend == string.Empty) {
+			return;
+		}
+		inviteMenu.userNameField.value = string.Empty;
+		int lobby = MultiplayerPan.lobbies.FindIndex(l => l.Name == PhotonNetwork.lobby.Name);
+		PhotonNetwork.SendPrivateMessage(friend, new object[] { PhotonNetwork.room.name, lobby, RaceInfo.betAmount, RaceInfo.betDiamond });
+	}
+
+	void OnPrivateMessage(string sender, object message) {
+		object[] invite = message as object[];
+		if (invite != null && invite.Length == 4) {
+			onInvitationReceived(sender, (string)invite[0], (int)invite[1], (int)invite[2], (int)invite[3]);
+		}
+	}
+
+	void OnPrivateMessageNotFound(string userName) {
+		if (TutorialManager.instance != null) {
+			TutorialManager.instance.showUserNotFound(new List<string> { userName });
+		}
 	}
 
 	/// <summary>

@@ -121,6 +121,7 @@ public class StatsPanel : MonoBehaviour {
         }
         // The pending upgrade total is cleared whenever the panel is reset.
         StateGauge.totalCpCost = 0;
+        CarInfo.upgradeCost = 0;
 
         //lock unlock
         if (CarInfo.carStateTemp.isUnlocked) {

@@ -131,6 +131,7 @@ public class TuneMenu : MonoBehaviour {
 		
 		// Clears the pending cost so a later upgrade starts from zero.
 		StateGauge.totalCpCost = 0;
+		CarInfo.upgradeCost = 0;
 	}
 
 

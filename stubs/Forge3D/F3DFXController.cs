@@ -1,10 +1,12 @@
-// Stand-in for Forge3D Sci-Fi Effects' F3DFXController (as this project modified it): fires the selected weapon from the turret sockets in turn.
+// Stand-in for Forge3D Sci-Fi Effects' F3DFXController (as this project modified it): fires the selected weapon from the turret sockets in turn; a shot hits what its ray meets.
 using UnityEngine;
 
 public class F3DFXController : MonoBehaviour
 {
     const float ShotLifetime = 2f;   // the pool despawns shots after this
     const float VulcanHold = 0.5f;   // isShootingVulcan stays true this long after a vulcan shot
+    const float ShotRange = 200f;
+    const int ShotDamage = 1;        // a small hit: DamageManager counts any hit up to 80 as one point on a player
 
     public static F3DFXController instance;
     public Transform[] TurretSocket;
@@ -37,9 +39,34 @@ public class F3DFXController : MonoBehaviour
             trueMuzzlePos = socket.position;
             GameObject shot = fxType == F3DFXType.Vulcan ? vulcanShot : soloGunShot;
             if (shot != null) Destroy(Instantiate(shot, socket.position, socket.rotation), ShotLifetime);
+            Hit(socket);
         }
         if (ShellParticles != null && curSocket < ShellParticles.Length && ShellParticles[curSocket] != null) ShellParticles[curSocket].Play();
         if (fxType == F3DFXType.Vulcan) { isShootingVulcan = true; vulcanTimer = VulcanHold; }
         curSocket = (curSocket + 1) % TurretSocket.Length;
+    }
+
+    // The shot's ray hits the first collider ahead of the socket. Unless that is the shooter's own car, the body the
+    // collider belongs to (its Rigidbody's object, else the collider's) gets ApplyDamage: the DamageManager on a
+    // helicopter or a car's model. Shared controllers are fine: the shooter is the socket's car.
+    static void Hit(Transform socket)
+    {
+        RaycastHit hit;
+        if (!Physics.Raycast(socket.position, socket.forward, out hit, ShotRange)) return;
+        Transform body = Body(hit.collider.transform);
+        if (body != Body(socket)) Damage(body);
+    }
+
+    static Transform Body(Transform t)
+    {
+        for (Transform b = t; b != null; b = b.parent)
+            if (b.GetComponent<Rigidbody>() != null) return b;
+        return t;
+    }
+
+    static void Damage(Transform t)
+    {
+        t.gameObject.SendMessage("ApplyDamage", ShotDamage, SendMessageOptions.DontRequireReceiver);
+        foreach (Transform child in t) Damage(child);
     }
 }

@@ -57,7 +57,7 @@ internal static class PhotonClient
                 if (args[2] != null) m["lobby"] = ((TypedLobby)args[2]).Name;
                 break;
             case "LeaveRoom": m = Request("leave"); break;
-            case "Disconnect": wire.Close(); return true;
+            case "Disconnect": Closed(); return true;
             case "CloseConnection": m = new JsonObject { ["op"] = "kick", ["actor"] = (int)args[0] }; break;
             case "SetPlayerProperties": m = new JsonObject { ["op"] = "pprops", ["actor"] = (int)args[0], ["props"] = PhotonWire.PackTable((Hashtable)args[1]) }; break;
             case "SetRoomOpen": m = new JsonObject { ["op"] = "room", ["open"] = (bool)args[0] }; break;
@@ -249,19 +249,23 @@ internal static class PhotonClient
                 break;
             case "pm": EngineHost.Broadcast("OnPrivateMessage", (string)m["from"], PhotonWire.Unpack(m["msg"])); break;
             case "pmNotFound": EngineHost.Broadcast("OnPrivateMessageNotFound", (string)m["to"]); break;
-            case "closed":
-                bool was = connected;
-                wire.Close();
-                wire = null;
-                connected = false;
-                requests.Clear();
-                room = null;
-                others.Clear();
-                roomList = new RoomInfo[0];
-                if (was) EngineHost.Broadcast("OnDisconnectedFromPhoton");
-                else EngineHost.Broadcast("OnFailedToConnectToPhoton", DisconnectCause.ExceptionConnect);
-                break;
+            case "closed": Closed(); break;
         }
+    }
+
+    // The link is gone (Disconnect, or the relay closed it): disconnected at once, the callback on the next frame.
+    static void Closed()
+    {
+        bool was = connected;
+        wire.Close();
+        wire = null;
+        connected = false;
+        requests.Clear();
+        room = null;
+        others.Clear();
+        roomList = new RoomInfo[0];
+        if (was) Later("OnDisconnectedFromPhoton");
+        else Later("OnFailedToConnectToPhoton", DisconnectCause.ExceptionConnect);
     }
 
     static void LobbyJoined(JsonObject m)

@@ -55,6 +55,15 @@ public class WebServer
 		listener.Stop();
 	}
 
+	// Forgets every account, score and message, as a restart of the server does.
+	public void Clear()
+	{
+		lock (gate) {
+			accounts.Clear();
+			messages.Clear();
+		}
+	}
+
 	async Task AcceptLoop()
 	{
 		while (true) {

@@ -44,10 +44,14 @@ public static class TestHost
 		return dir;
 	}
 
-	// A first start of the game; with a user name, that account is registered on the server and saved, as after a login.
-	public static void StartGame(string user = null, string password = "pw")
+	// A first start of the game on a fresh save folder; with a user name, that account is registered on the server and
+	// saved, as after a login.
+	// The server forgets everything first, unless another player of the same test starts.
+	public static void StartGame(string user = null, string password = "pw", bool sameServer = false)
 	{
 		Fresh();
+		if (!sameServer)
+			Web.Clear();
 		if (user != null) {
 			Web.Answer("/rushhour/index.php?username=" + user + "&password=" + password);
 			UserInfo.username = user;
