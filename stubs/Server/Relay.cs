@@ -13,7 +13,7 @@ using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 
-public class Relay
+public class Relay : LoopbackServer
 {
 	class Client
 	{
@@ -37,54 +37,28 @@ public class Relay
 		public bool Full { get { return maxPlayers > 0 && players.Count >= maxPlayers; } }
 	}
 
-	readonly TcpListener listener;
 	readonly List<Client> clients = new List<Client>();
 	readonly List<Room> rooms = new List<Room>(); // creation order: join random fills the oldest room first
-	readonly object gate = new object();
 
 	public static int PortSetting()
 	{
-		int port;
-		return int.TryParse(Environment.GetEnvironmentVariable("PHOTON_RELAY_PORT"), out port) ? port : 5055;
+		return PortSetting("PHOTON_RELAY_PORT", 5055);
 	}
 
-	public Relay(int port)
+	public Relay(int port) : base(port)
 	{
-		listener = new TcpListener(IPAddress.Loopback, port);
 	}
 
-	public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
-
-	public void Start()
+	public override void Stop()
 	{
-		listener.Start();
-		Task.Run(AcceptLoop);
-	}
-
-	public void Stop()
-	{
-		listener.Stop();
+		base.Stop();
 		lock (gate)
 			foreach (Client c in clients.ToArray())
 				c.stream.Close();
 	}
 
-	async Task AcceptLoop()
-	{
-		while (true) {
-			TcpClient tcp;
-			try {
-				tcp = await listener.AcceptTcpClientAsync();
-			} catch (Exception) {
-				return; // stopped
-			}
-			tcp.NoDelay = true;
-			_ = Task.Run(() => Serve(tcp));
-		}
-	}
-
 	// One connection: its lines are handled in order, one at a time for the whole relay. Closing it leaves the room.
-	void Serve(TcpClient tcp)
+	protected override void Serve(TcpClient tcp)
 	{
 		Client c = new Client { stream = tcp.GetStream() };
 		lock (gate)

@@ -10,7 +10,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 
-public class WebServer
+public class WebServer : LoopbackServer
 {
 	class Account
 	{
@@ -26,33 +26,16 @@ public class WebServer
 		public bool delivered;
 	}
 
-	readonly TcpListener listener;
 	readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
 	readonly List<Message> messages = new List<Message>();
-	readonly object gate = new object();
 
 	public static int PortSetting()
 	{
-		int port;
-		return int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out port) ? port : 8085;
+		return PortSetting("GAME_SERVER_PORT", 8085);
 	}
 
-	public WebServer(int port)
+	public WebServer(int port) : base(port)
 	{
-		listener = new TcpListener(IPAddress.Loopback, port);
-	}
-
-	public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
-
-	public void Start()
-	{
-		listener.Start();
-		Task.Run(AcceptLoop);
-	}
-
-	public void Stop()
-	{
-		listener.Stop();
 	}
 
 	// Forgets every account, score and message, as a restart of the server does.
@@ -64,20 +47,7 @@ public class WebServer
 		}
 	}
 
-	async Task AcceptLoop()
-	{
-		while (true) {
-			TcpClient client;
-			try {
-				client = await listener.AcceptTcpClientAsync();
-			} catch (Exception) {
-				return;
-			}
-			_ = Task.Run(() => Serve(client));
-		}
-	}
-
-	void Serve(TcpClient client)
+	protected override void Serve(TcpClient client)
 	{
 		using (client) {
 			try {
