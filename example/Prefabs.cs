@@ -2,6 +2,7 @@
 // child names and components the code looks up. Also the player car tree, shared by the race scene's
 // single-player car and the Photon "_Player" prefab, and the small builders both use.
 using UnityEngine;
+using static Scenes;
 
 public static class Prefabs
 {
@@ -24,30 +25,15 @@ public static class Prefabs
 
 	// ---- small builders ----
 
-	// A new object under parent (or at the root) at a local position.
-	public static GameObject Child(GameObject parent, string name, float x = 0, float y = 0, float z = 0)
-	{
-		GameObject g = new GameObject(name);
-		if (parent != null)
-			g.transform.parent = parent.transform;
-		g.transform.localPosition = new Vector3(x, y, z);
-		return g;
-	}
-
-	public static T With<T>(GameObject parent, string name, float x = 0, float y = 0, float z = 0) where T : Component
-	{
-		return Child(parent, name, x, y, z).AddComponent<T>();
-	}
-
 	public static ParticleSystem Particles(GameObject parent, string name)
 	{
-		return With<ParticleSystem>(parent, name);
+		return Add<ParticleSystem>(parent, name);
 	}
 
 	// A box collider (layer 0) on its own child, tagged.
 	public static BoxCollider Box(GameObject parent, string name, string tag, Vector3 size, bool trigger = false)
 	{
-		BoxCollider box = With<BoxCollider>(parent, name);
+		BoxCollider box = Add<BoxCollider>(parent, name);
 		box.gameObject.tag = tag;
 		box.size = size;
 		box.center = new Vector3(0, size.y * 0.5f, 0);
@@ -140,7 +126,7 @@ public static class Prefabs
 		WeaponController weapon = car.AddComponent<WeaponController>();
 
 		Box(car, "Body", "Player", new Vector3(2, 1.5f, 4.5f));
-		Transform shadow = With<Renderer>(car, "shadow", 0.12f, 0.1f, 0).transform;
+		Transform shadow = Add<Renderer>(car, "shadow", 0.12f, 0.1f, 0).transform;
 		player.CenterPoint = Child(car, "CenterPoint", 0, 0.5f, 0).transform;
 		player.FrontPoint = Child(car, "FrontPoint", 0, 0.5f, 2.25f).transform;
 		player.rayOrigin = Child(car, "rayOrigin", 0, 0.5f, 2.3f).transform;
@@ -164,7 +150,7 @@ public static class Prefabs
 			backMuzzles[i].localRotation = Quaternion.Euler(0, 180, 0); // the back gun fires backward
 			backShells[i] = Particles(backMuzzles[i].gameObject, "shell_001");
 		}
-		RocketLauncher rocket = With<RocketLauncher>(car, "RocketLauncher", 0, 1.2f, 0);
+		RocketLauncher rocket = Add<RocketLauncher>(car, "RocketLauncher", 0, 1.2f, 0);
 		rocket.rocketPrefab = (GameObject)Resources.Load(Shot);
 		rocket.explosionPrefab = (GameObject)Resources.Load(Blast);
 		weapon.WeaponLists = new[] { rocket.gameObject };
@@ -172,10 +158,10 @@ public static class Prefabs
 		GameObject hitSpark = Child(car, "hitSpark");
 		hitSpark.AddComponent<HitSpark>();
 		Particles(hitSpark, "spark").emissionRate = 0;
-		NameTag nameTag = With<NameTag>(car, "NameTag", 0, 3, 0);
+		NameTag nameTag = Add<NameTag>(car, "NameTag", 0, 3, 0);
 		nameTag.label = nameTag.gameObject.AddComponent<UILabel>();
 		if (fx == null) {
-			fx = With<F3DFXController>(car, "F3DFX");
+			fx = Add<F3DFXController>(car, "F3DFX");
 			fx.soloGunShot = fx.vulcanShot = (GameObject)Resources.Load(Shot);
 		}
 

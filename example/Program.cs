@@ -56,7 +56,7 @@ public static class Program
 
 	static Type FindType(string name)
 	{
-		foreach (Assembly a in new[] { typeof(TitleScreenManager).Assembly, typeof(GameObject).Assembly, typeof(UILabel).Assembly }) {
+		foreach (Assembly a in new[] { typeof(TitleScreenManager).Assembly, typeof(GameObject).Assembly }) { // the game's, the stand-ins'
 			Type t = a.GetType(name);
 			if (t != null)
 				return t;

@@ -3,9 +3,13 @@
 // The stand-in's wiring fills the remaining single links (one object of a type, or a child named after the field).
 using UnityEngine;
 using static Prefabs;
+using static Scenes;
 
 public static class RaceScene
 {
+	// The techs by number, as the tech rings and the HUD line name them.
+	internal static readonly string[] TechNames = { "TURBO", "SHOCKWAVE", "ROCKET", "SHIELD", "MAIN GUN", "BACK GUN", "REPAIR" };
+
 	public static void Build()
 	{
 		// ---- world ----
@@ -27,7 +31,7 @@ public static class RaceScene
 		master.trackManager = track.AddComponent<TrackSwaper>();
 		master.trackManager.buildingBlocks = new Transform[4];
 		for (int i = 0; i < 4; i++)
-			master.trackManager.buildingBlocks[i] = With<Cityblock>(track, "CityBlock" + i).transform;
+			master.trackManager.buildingBlocks[i] = Add<Cityblock>(track, "CityBlock" + i).transform;
 
 		// Marks across the road: passing one calls in the helicopter at the heat levels set (once every tip was seen).
 		master.policeMark = Mark("policeMark", 1200, 1);
@@ -48,7 +52,7 @@ public static class RaceScene
 		music.volume = 0.6f;
 		music.Play();
 		bgm.AddComponent<BGMPlayer>();
-		PlayerSoundManager sound = With<PlayerSoundManager>(bgm, "miscSound");
+		PlayerSoundManager sound = Add<PlayerSoundManager>(bgm, "miscSound");
 		sound.turboSound = Clip("turbo"); sound.followSound = Clip("follow"); sound.nitroSound = Clip("nitro");
 		sound.repairSound = Clip("repair"); sound.rimScrapingSound = Clip("rimScraping"); sound.engineSound = Clip("engine");
 		sound.spikeSound = Clip("spike"); sound.chargeWeapnSound = Clip("chargeWeapon"); sound.mapExplosionSound = Clip("mapExplosion");
@@ -105,40 +109,40 @@ public static class RaceScene
 
 		// ---- HUD ----
 		GameObject ui = new GameObject("UI Root");
-		CarHP hp = With<CarHP>(ui, "CarHP");
-		hp.content = Scenes.Add<UISprite>(hp.gameObject, "HPBar");
+		CarHP hp = Add<CarHP>(ui, "CarHP");
+		hp.content = Add<UISprite>(hp.gameObject, "HPBar");
 		GameObject revive = Child(ui, "RevivePanel");
 		RevivePanel revivePanel = revive.AddComponent<RevivePanel>();
-		revivePanel.labelMessage = Scenes.Label(revive, "ReviveMessage");
+		revivePanel.labelMessage = Label(revive, "ReviveMessage");
 		Button(revive, "ReviveButton", "REVIVE", revivePanel, "onReviveBtn");
 		Button(revive, "DeclineButton", "NO THANKS", revivePanel, "onDeclineBtn");
 		hp.revivePan = revivePanel;
 
-		CountdownTimer timer = With<CountdownTimer>(ui, "CountdownTimer");
-		timer.labelTime = Scenes.Label(timer.gameObject, "TimeLeft");
-		timer.labelBonus = Scenes.Label(timer.gameObject, "TimeBonus");
+		CountdownTimer timer = Add<CountdownTimer>(ui, "CountdownTimer");
+		timer.labelTime = Label(timer.gameObject, "TimeLeft");
+		timer.labelBonus = Label(timer.gameObject, "TimeBonus");
 		timer.revivePan = revivePanel;
-		Countdown countdown = With<Countdown>(ui, "Countdown");
+		Countdown countdown = Add<Countdown>(ui, "Countdown");
 		countdown.label = countdown.gameObject.AddComponent<UILabel>();
-		TimeCounter clock = With<TimeCounter>(ui, "TimeCounter");
-		clock.mTimeLabel = Scenes.Label(clock.gameObject, "RaceTime");
-		HudReadout readout = With<HudReadout>(ui, "CarPosition");
+		TimeCounter clock = Add<TimeCounter>(ui, "TimeCounter");
+		clock.mTimeLabel = Label(clock.gameObject, "RaceTime");
+		HudReadout readout = Add<HudReadout>(ui, "CarPosition");
 		readout.label = readout.gameObject.AddComponent<UILabel>();
-		readout.traffic = Scenes.Label(ui, "Traffic");
-		readout.techs = Scenes.Label(ui, "Techs");
+		readout.traffic = Label(ui, "Traffic");
+		readout.techs = Label(ui, "Techs");
 
-		Nitrogen_scr nitro = With<Nitrogen_scr>(ui, "NitroBar");
+		Nitrogen_scr nitro = Add<Nitrogen_scr>(ui, "NitroBar");
 		nitro.bar = nitro.gameObject.AddComponent<UISprite>();
-		ChargeWeapon charge = With<ChargeWeapon>(ui, "ChargeWeapon");
+		ChargeWeapon charge = Add<ChargeWeapon>(ui, "ChargeWeapon");
 		charge.fill = charge.gameObject.AddComponent<UISprite>();
-		HeatDisplay heat = With<HeatDisplay>(ui, "HeatDisplay");
+		HeatDisplay heat = Add<HeatDisplay>(ui, "HeatDisplay");
 		heat.fill = heat.gameObject.AddComponent<UISprite>();
 		heat.tScale = Tween<TweenScale>(heat.gameObject, 0.3f);
 		heat.tScale.from = Vector3.one * 1.5f;
-		heat.label = Scenes.Label(heat.gameObject, "HeatLevel");
-		ComboDisplay combo = With<ComboDisplay>(ui, "Combo");
+		heat.label = Label(heat.gameObject, "HeatLevel");
+		ComboDisplay combo = Add<ComboDisplay>(ui, "Combo");
 		combo.label = combo.gameObject.AddComponent<UILabel>();
-		HealthWarning warning = With<HealthWarning>(ui, "HealthWarning");
+		HealthWarning warning = Add<HealthWarning>(ui, "HealthWarning");
 		warning.widget = warning.gameObject.AddComponent<UISprite>();
 		warning.twennAlpha = Tween<TweenAlpha>(warning.gameObject, 0.5f);
 		warning.twennAlpha.from = 0;
@@ -154,30 +158,30 @@ public static class RaceScene
 		input.tech3.gameObject.AddComponent<ThirdTechButton>(); // car 12's third slot only
 		input.repair = MakeTechButton(ui, "RepairButton", 3);
 
-		TrackMeter meter = With<TrackMeter>(ui, "TrackMeter");
+		TrackMeter meter = Add<TrackMeter>(ui, "TrackMeter");
 		meter.itemManager = master.ItemManager;
 		TrackMeter_Multiplayer meterOnline = meter.gameObject.AddComponent<TrackMeter_Multiplayer>();
 		meterOnline.enabled = false;
 		meterOnline.itemManager = master.ItemManager;
 		meterOnline.opponentMiniCars = new Transform[4];
 		for (int i = 0; i < 4; i++) {
-			GameObject mini = Scenes.Add<UISprite>(meter.gameObject, "opponentMiniCar" + i).gameObject;
+			GameObject mini = Add<UISprite>(meter.gameObject, "opponentMiniCar" + i).gameObject;
 			Child(mini, "spike"); Child(mini, "shield"); Child(mini, "boost");
 			meterOnline.opponentMiniCars[i] = mini.transform;
 		}
-		GameObject playerMini = Scenes.Add<UISprite>(meter.gameObject, "playerMiniCar").gameObject;
+		GameObject playerMini = Add<UISprite>(meter.gameObject, "playerMiniCar").gameObject;
 		playerMini.AddComponent<MiniCarSprite>();
 		meterOnline.playerMiniCar = playerMini.transform;
-		With<RivalReadout>(ui, "Rivals").label = Scenes.Label(ui, "RivalCars");
+		Add<RivalReadout>(ui, "Rivals").label = Label(ui, "RivalCars");
 
 		// Banners: each plays its tweens forward, then back out (CheckPointText.onFinish), then hides.
 		master.CheckpointTag = Banner(ui, "CheckpointTag", "CHECKPOINT");
 		master.FinishTag = Banner(ui, "FinishTag", "");
 		// An online race's ranking so far (PhotonMain.ranking), shown with the finish banner.
-		MultiPlayerRanking ranking = With<MultiPlayerRanking>(master.FinishTag.gameObject, "Ranking");
+		MultiPlayerRanking ranking = Add<MultiPlayerRanking>(master.FinishTag.gameObject, "Ranking");
 		ranking.list_displayName = new UILabel[5];
 		for (int i = 0; i < 5; i++)
-			ranking.list_displayName[i] = Scenes.Label(Scenes.Label(ranking.gameObject, "RankPlace" + i, (i + 1) + ".").gameObject, "RankName" + i);
+			ranking.list_displayName[i] = Label(Label(ranking.gameObject, "RankPlace" + i, (i + 1) + ".").gameObject, "RankName" + i);
 		master.WreckTag = Banner(ui, "WreckTag", "");
 		master.PlayerWreck = Banner(ui, "PlayerWreck", "");
 		master.KillPlayer = Banner(ui, "KillPlayer", "");
@@ -190,10 +194,10 @@ public static class RaceScene
 		PauseMenuButton menu = pause.AddComponent<PauseMenuButton>();
 		Tween<TweenAlpha>(pause, 0.3f).from = 0;
 		menu.playPauseMenu = pause.AddComponent<UIPlayTween>();
-		menu.highlight = Scenes.Add<UISprite>(pause, "Highlight");
+		menu.highlight = Add<UISprite>(pause, "Highlight");
 		menu.highlightTweenpos = Tween<TweenPosition>(menu.highlight.gameObject, 0.2f);
 		menu.highlightPlayTween = menu.highlight.gameObject.AddComponent<UIPlayTween>();
-		Scenes.Label(pause, "PauseTitle", "PAUSED");
+		Label(pause, "PauseTitle", "PAUSED");
 		Button(pause, "ResumeButton", "RESUME", menu, "onResumeBtn");
 		Button(pause, "QuitButton", "QUIT", menu, "onQuitBtn");
 		pause.SetActive(false);
@@ -231,34 +235,24 @@ public static class RaceScene
 		return mark;
 	}
 
-	// A tween that only code or a UIPlayTween starts.
-	static T Tween<T>(GameObject g, float duration) where T : UITweener
-	{
-		T tween = g.AddComponent<T>();
-		tween.duration = duration;
-		tween.enabled = false;
-		return tween;
-	}
-
 	static void Button(GameObject parent, string name, string text, MonoBehaviour target, string method)
 	{
-		UILabel label = Scenes.Label(parent, name, text);
-		label.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
+		UILabel label = Label(parent, name, text);
+		On(label.gameObject.AddComponent<UIButton>().onClick, target, method);
 	}
 
 	// One tech slot (3 = repair): a ring (fillerBg, fillBar, fill_extra), a filler pivot with its play tween, one icon per tech.
 	static TechButton MakeTechButton(GameObject ui, string name, int slot)
 	{
-		TechButton button = With<TechButton>(ui, name);
+		TechButton button = Add<TechButton>(ui, name);
 		button.techSlot = slot;
-		button.fillerBg = Scenes.Add<UISprite>(button.gameObject, "fillerBg");
-		button.fillBar = Scenes.Add<UISprite>(button.gameObject, "fillBar");
-		button.fill_extra = Scenes.Add<UISprite>(button.gameObject, "fill_extra");
-		button.pTween = Scenes.Add<UIPlayTween>(Child(button.gameObject, "fillerPivot"), "filler");
-		string[] techs = { "TURBO", "SHOCKWAVE", "ROCKET", "SHIELD", "MAIN GUN", "BACK GUN", "REPAIR" };
-		button.list_icon = new GameObject[techs.Length];
-		for (int i = 0; i < techs.Length; i++)
-			button.list_icon[i] = Scenes.Label(button.gameObject, name + "Icon", techs[i]).gameObject;
+		button.fillerBg = Add<UISprite>(button.gameObject, "fillerBg");
+		button.fillBar = Add<UISprite>(button.gameObject, "fillBar");
+		button.fill_extra = Add<UISprite>(button.gameObject, "fill_extra");
+		button.pTween = Add<UIPlayTween>(Child(button.gameObject, "fillerPivot"), "filler");
+		button.list_icon = new GameObject[TechNames.Length];
+		for (int i = 0; i < TechNames.Length; i++)
+			button.list_icon[i] = Label(button.gameObject, name + "Icon", TechNames[i]).gameObject;
 		return button;
 	}
 
@@ -268,20 +262,20 @@ public static class RaceScene
 		CheckPointText banner = root.AddComponent<CheckPointText>();
 		banner.sound = root.AddComponent<AudioSource>();
 		banner.sound.clip = Clip(name);
-		UISprite bg = Scenes.Add<UISprite>(root, name + "BG");
+		UISprite bg = Add<UISprite>(root, name + "BG");
 		banner.alphaBG = Tween<TweenAlpha>(bg.gameObject, 0.3f);
 		banner.alphaBG.from = 0;
 		banner.widthBG = Tween<TweenWidth>(bg.gameObject, 0.3f);
 		banner.widthBG.from = 0;
 		banner.widthBG.to = 800;
-		banner.labelMain = Scenes.Label(root, name + "Text", text);
+		banner.labelMain = Label(root, name + "Text", text);
 		banner.alphaLabel = Tween<TweenAlpha>(banner.labelMain.gameObject, 1.5f);
 		banner.alphaLabel.from = 0;
-		banner.labelBonus = Scenes.Label(root, name + "Bonus");
+		banner.labelBonus = Label(root, name + "Bonus");
 		banner.playTween = root.AddComponent<UIPlayTween>();
 		banner.playTween.includeChildren = true;
-		banner.playTween.onFinished.Add(new EventDelegate(root.AddComponent<HideAfterReverse>(), "onPlayFinished"));
-		banner.playTween.onFinished.Add(new EventDelegate(banner, "onFinish"));
+		On(banner.playTween.onFinished, root.AddComponent<HideAfterReverse>(), "onPlayFinished");
+		On(banner.playTween.onFinished, banner, "onFinish");
 		root.SetActive(false);
 		return banner;
 	}
@@ -289,8 +283,8 @@ public static class RaceScene
 	// GoalCounter reads its first child: the count label with its pop tweens.
 	static GoalCounter Counter(GameObject ui, string name, string labelName)
 	{
-		GoalCounter counter = With<GoalCounter>(ui, name);
-		UILabel label = Scenes.Label(counter.gameObject, labelName);
+		GoalCounter counter = Add<GoalCounter>(ui, name);
+		UILabel label = Label(counter.gameObject, labelName);
 		Tween<TweenAlpha>(label.gameObject, 0.5f);
 		Tween<TweenScale>(label.gameObject, 0.3f).from = Vector3.one * 1.5f;
 		return counter;
@@ -298,14 +292,14 @@ public static class RaceScene
 
 	static TweenAlpha Tip(GameObject ui, TutorialManager tutorial, string text, string then = null)
 	{
-		UILabel label = Scenes.Label(ui, "Tip", text);
+		UILabel label = Label(ui, "Tip", text);
 		TweenAlpha fade = Tween<TweenAlpha>(label.gameObject, 4f);
 		fade.from = 0;
 		// Race time: a tip waits while the game is paused (its end would set the time scale back to 1).
 		fade.ignoreTimeScale = false;
-		fade.onFinished.Add(new EventDelegate(tutorial, "onIngameTipFinished"));
+		On(fade.onFinished, tutorial, "onIngameTipFinished");
 		if (then != null)
-			fade.onFinished.Add(new EventDelegate(tutorial, then));
+			On(fade.onFinished, tutorial, then);
 		label.gameObject.AddComponent<IngameTipNode>().cooldownTime = 6;
 		label.gameObject.SetActive(false);
 		return fade;
@@ -328,7 +322,6 @@ public class HideAfterReverse : MonoBehaviour
 public class HudReadout : MonoBehaviour
 {
 	public UILabel label, traffic, techs;
-	static readonly string[] techNames = { "TURBO", "SHOCKWAVE", "ROCKET", "SHIELD", "MAIN GUN", "BACK GUN", "REPAIR" };
 
 	void Update()
 	{
@@ -364,7 +357,7 @@ public class HudReadout : MonoBehaviour
 		string carried = "";
 		foreach (int t in new[] { RaceInfo.tech[0], RaceInfo.tech[1], CarInfo.selectedCar == 12 ? RaceInfo.tech[2] : -1, 6 })
 			if (t >= 0)
-				carried += techNames[t] + " " + RaceInfo.techCountInRace[t] + "  ";
+				carried += RaceScene.TechNames[t] + " " + RaceInfo.techCountInRace[t] + "  ";
 		techs.text = carried.Trim();
 	}
 

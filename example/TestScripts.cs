@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
+using static Scenes;
 
 public static class TestScripts
 {
@@ -34,7 +35,7 @@ public static class TestScripts
 		StopTimer stop = go.GetComponent<StopTimer>();
 		if (stop != null) {
 			if (stop.timerBar == null)
-				stop.timerBar = Child<UISprite>(go, "timerBar");
+				stop.timerBar = Add<UISprite>(go, "timerBar");
 			Show(go, () => "timeScale " + F(Time.timeScale) + " timerBar " + F(stop.timerBar.fillAmount));
 		}
 
@@ -46,7 +47,7 @@ public static class TestScripts
 		TestingLoadscene loading = go.GetComponent<TestingLoadscene>();
 		if (loading != null) {
 			if (loading.rotator == null)
-				loading.rotator = Child<Transform>(go, "spinner");
+				loading.rotator = Add<Transform>(go, "spinner");
 			Show(go, () => "spinner angle " + F(loading.rotator.eulerAngles.z));
 		}
 
@@ -66,7 +67,7 @@ public static class TestScripts
 				Need<TestProbe>(go).submit = true;
 			}
 			foreach (InvBaseItem.Slot s in new[] { InvBaseItem.Slot.Weapon, InvBaseItem.Slot.Shield, InvBaseItem.Slot.Body }) {
-				UIEquipmentSlot slot = Child<UIEquipmentSlot>(go, go.name + " " + s + " slot");
+				UIEquipmentSlot slot = Add<UIEquipmentSlot>(go, go.name + " " + s + " slot");
 				slot.equipment = equipment;
 				slot.slot = s;
 				slot.label = Need<UILabel>(slot.gameObject);
@@ -83,8 +84,7 @@ public static class TestScripts
 		GameObject car = new GameObject("car");
 		Need<Animator>(car);
 		car.AddComponent<TempPlayer>();
-		GameObject body = new GameObject("PlayerCar");
-		body.transform.parent = car.transform;
+		GameObject body = Child(car, "PlayerCar");
 		body.SetActive(false);
 		PlayerCar.instance = body.AddComponent<PlayerCar>();
 	}
@@ -93,12 +93,12 @@ public static class TestScripts
 	static Nitrogen_scr NitroBar()
 	{
 		GameObject found = GameObject.Find("NitroBar");
-		if (found != null && found.GetComponent<Nitrogen_scr>() != null)
-			return found.GetComponent<Nitrogen_scr>();
-		GameObject bar = new GameObject("NitroBar");
-		bar.AddComponent<UISprite>();
-		Nitrogen_scr nitro = bar.AddComponent<Nitrogen_scr>();
-		nitro.bar = bar.GetComponent<UISprite>();
+		Nitrogen_scr nitro = found != null ? found.GetComponent<Nitrogen_scr>() : null;
+		if (nitro != null)
+			return nitro;
+		UISprite bar = Add<UISprite>(null, "NitroBar");
+		nitro = bar.gameObject.AddComponent<Nitrogen_scr>();
+		nitro.bar = bar;
 		return nitro;
 	}
 
@@ -112,18 +112,6 @@ public static class TestScripts
 		db.items.Add(new InvBaseItem { id16 = 1, name = "Shield", slot = InvBaseItem.Slot.Shield });
 		db.items.Add(new InvBaseItem { id16 = 2, name = "Armor", slot = InvBaseItem.Slot.Body });
 		return db;
-	}
-
-	static T Need<T>(GameObject go) where T : Component
-	{
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
-	}
-
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		return Need<T>(child);
 	}
 
 	// Adds a line to the object's UILabel (what `show` prints), written every frame after the scripts have run.

@@ -4,6 +4,7 @@
 // numbers, tweens and their onFinished chains.
 using System.Collections.Generic;
 using UnityEngine;
+using static Scenes;
 
 public static class TitleScene
 {
@@ -455,10 +456,7 @@ public static class TitleScene
 	{
 		T widget = Add<T>(parent, name);
 		Fade(widget.gameObject);
-		TweenScale scale = widget.gameObject.AddComponent<TweenScale>();
-		scale.from = new Vector3(1.5f, 1.5f, 1.5f);
-		scale.duration = 0.3f;
-		scale.enabled = false;
+		Tween<TweenScale>(widget.gameObject, 0.3f).from = new Vector3(1.5f, 1.5f, 1.5f);
 		widget.gameObject.SetActive(false);
 		return widget;
 	}
@@ -587,27 +585,18 @@ public static class TitleScene
 
 	static GameObject Obj(GameObject parent, string name, bool active = true)
 	{
-		GameObject go = new GameObject(name);
-		if (parent != null)
-			go.transform.parent = parent.transform;
+		GameObject go = Child(parent, name);
 		go.SetActive(active);
 		return go;
 	}
-
-	static T Add<T>(GameObject parent, string name) where T : Component { return Scenes.Add<T>(parent, name); }
-
-	static UILabel Label(GameObject parent, string name, string text = "") { return Scenes.Label(parent, name, text); }
 
 	static UISprite Sprite(GameObject parent, string name) { return Add<UISprite>(parent, name); }
 
 	// A disabled fade-in (0 → 1 in 0.3 s) that a UIPlayTween or the code starts.
 	static TweenAlpha Fade(GameObject go)
 	{
-		TweenAlpha fade = go.AddComponent<TweenAlpha>();
+		TweenAlpha fade = Tween<TweenAlpha>(go, 0.3f);
 		fade.from = 0f;
-		fade.to = 1f;
-		fade.duration = 0.3f;
-		fade.enabled = false;
 		return fade;
 	}
 
@@ -639,7 +628,6 @@ public static class TitleScene
 	static UIGrid Grid(GameObject go, float cellHeight)
 	{
 		UIGrid grid = go.AddComponent<UIGrid>();
-		grid.arrangement = UIGrid.Arrangement.Vertical;
 		grid.cellHeight = cellHeight;
 		return grid;
 	}
@@ -658,8 +646,6 @@ public static class TitleScene
 			Label(parent, "Btn" + name, caption);
 		}
 	}
-
-	static void On(List<EventDelegate> list, MonoBehaviour target, string method) { list.Add(new EventDelegate(target, method)); }
 
 	// Sets a field by name (the four per-stat fields of TuneMenu).
 	static void Link(object owner, string field, object value) { owner.GetType().GetField(field).SetValue(owner, value); }

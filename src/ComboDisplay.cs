@@ -22,7 +22,6 @@ public class ComboDisplay : MonoBehaviour {
 	private const int ApocalypticTier = 4;
 
 	private float showCountdown;
-	private string tierName = string.Empty;
 
 	void Awake () {
 		instance = this;
@@ -39,20 +38,20 @@ public class ComboDisplay : MonoBehaviour {
 
 	public void comboBreak () {
 		combo++;
+		string tierName = string.Empty;
 		for (int i = 0; i < comboTiers.Length; i++) {
+			if (combo >= comboTiers[i]) {
+				tierName = comboNames[i];
+			}
 			if (combo == comboTiers[i]) {
 				onTierReached (i);
 			}
-		}
-		if (combo < comboTiers[0]) {
-			tierName = string.Empty;
 		}
 		label.text = (tierName.Length > 0 ? tierName + " " : "") + combo + " COMBO";
 		showCountdown = showTime;
 	}
 
 	private void onTierReached (int tier) {
-		tierName = comboNames[tier];
 		if (MissionGrid.list_missionVar != null) {
 			MissionGrid.list_missionVar[MissionGrid.ComboA + tier]++;
 		}

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Generic confirm/info popup: a message, a yes/no button set and a single OK button set. The
 /// screen that owns the dialogue puts its "yes" method into yesDelegates (e.g.
-/// ShopMenu.onPurchaseConfirmed); the yes button calls onYes, no calls onNo, OK calls onExit.
+/// ShopMenu.onPurchaseConfirmed); the yes button calls onYes, no and OK call onExit.
 /// </summary>
 public class ConfirmDialogue : MonoBehaviour {
 
@@ -52,9 +52,5 @@ public class ConfirmDialogue : MonoBehaviour {
 	public void onYes() {
 		onExit();
 		EventDelegate.Execute(yesDelegates);
-	}
-
-	public void onNo() {
-		onExit();
 	}
 }

@@ -58,11 +58,11 @@ public class CountdownTimer : MonoBehaviour {
 		if (timeLeft <= 0) {
 			timeLeft = 0;
 			isTimeOut = true;
-			labelTime.text = getFormatedTimeInString (timeLeft);
-			StageMaster.current.onInfinteRunTimeOut ();
-			return;
 		}
 		labelTime.text = getFormatedTimeInString (timeLeft);
+		if (isTimeOut) {
+			StageMaster.current.onInfinteRunTimeOut ();
+		}
 	}
 
 	public void addBonusTime (string label, int seconds) {
@@ -87,9 +87,6 @@ public class CountdownTimer : MonoBehaviour {
 	/// Same "mm:ss:hh" layout as the race clock of TimeCounter, e.g. 75.34 gives "01:15:34".
 	/// </summary>
 	public static string getFormatedTimeInString (float seconds) {
-		if (seconds < 0) {
-			seconds = 0;
-		}
 		int totalSeconds = (int)seconds;
 		int minute = totalSeconds / 60;
 		int second = totalSeconds % 60;

@@ -24,9 +24,7 @@ public class CourseSelectHelper : MonoBehaviour {
 		RaceInfo.CourseSelected = 1;
 		RaceInfo.isSinglePlayer = false;
 		gameObject.SetActive (false);
-		PlayTweenPlayer loadingPlayTween = loadingScreen.GetComponent<PlayTweenPlayer> ();
-		loadingPlayTween.gameObject.SetActive (true);
-		loadingPlayTween.onEnter ();
+		loadingScreen.GetComponent<PlayTweenPlayer> ().onEnter ();
 		loadingScreen.LoadFreePvp ();
 	}
 

@@ -7,11 +7,6 @@ public class MD5
 	/// </summary>
 	public static string Md5Sum(string strToEncrypt)
 	{
-		byte[] hashBytes = System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(strToEncrypt));
-		StringBuilder hash = new StringBuilder();
-		for (int i = 0; i < hashBytes.Length; i++) {
-			hash.Append(hashBytes[i].ToString("x2"));
-		}
-		return hash.ToString();
+		return System.Convert.ToHexStringLower(System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(strToEncrypt)));
 	}
 }

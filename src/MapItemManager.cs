@@ -26,8 +26,6 @@ public class MapItemManager : MonoBehaviour {
 	}
 
 	public Transform getCurrentItem(){
-		if (currentItem == null)
-			return null;
 		return currentItem;
 	}
 

@@ -26,7 +26,6 @@ public class MissionContainer : MonoBehaviour {
 		labelDescr.text = node.descr;
 		labelReward.text = "REWARD: " + CpDisplay.getNumberWithCommas(node.reward) + (isDiamondReward() ? " DIAMOND" : " CP");
 		updateNodeInfo();
-		fillBar.fillAmount = node.percentDone;
 	}
 
 	/// <summary>
@@ -101,12 +100,8 @@ public class MissionContainer : MonoBehaviour {
 		SaveDataManager.saveMissions();
 		SaveDataManager.saveCP();
 
-		MissionGrid missionGrid = transform.parent != null ? transform.parent.GetComponent<MissionGrid>() : null;
-		if (missionGrid != null) {
-			missionGrid.updateGrid();
-		} else {
-			updateNodeInfo();
-		}
+		// The rows sit under the MissionGrid, which refreshes them all and its present box.
+		transform.parent.GetComponent<MissionGrid>().updateGrid();
 	}
 
 	private int getCounter() {

@@ -126,40 +126,34 @@ public class RocketLauncher : MonoBehaviour {
 				hits++;
 			}
 		} else if (r.target != null) {
-			Car car = r.target.GetComponent<Car> ();
-			PoliceCarV2 police = r.target.GetComponent<PoliceCarV2> ();
-			if (car != null && !car.isWrecked ()) {
-				car.hitByShockWave ();
-				carWrecks++;
-			}
-			if (police != null && !police.isWrecked ()) {
-				police.onWreck ();
-				carWrecks++;
-			}
+			carWrecks += wreck (r.target);
 		}
 
 		if (isLocal) {
-			foreach (Collider col in Physics.OverlapSphere (r.end, splashRadius)) {
-				if (col.transform.parent == null)
-					continue;
-				if (col.gameObject.tag.Equals ("car")) {
-					Car car = col.transform.parent.GetComponent<Car> ();
-					if (car != null && !car.isWrecked ()) {
-						car.hitByShockWave ();
-						carWrecks++;
-					}
-				} else if (col.gameObject.tag.Equals ("police")) {
-					PoliceCarV2 police = col.transform.parent.GetComponent<PoliceCarV2> ();
-					if (police != null && !police.isWrecked ()) {
-						police.onWreck ();
-						carWrecks++;
-					}
-				}
-			}
+			foreach (Collider col in Physics.OverlapSphere (r.end, splashRadius))
+				if (col.transform.parent != null && (col.gameObject.tag.Equals ("car") || col.gameObject.tag.Equals ("police")))
+					carWrecks += wreck (col.transform.parent);
 			if (carWrecks > CarInfo.maxCarwreckWithOneRocket)
 				CarInfo.maxCarwreckWithOneRocket = carWrecks;
 			if (MissionGrid.list_missionVar != null)
 				MissionGrid.list_missionVar [MissionGrid.RocketDamageCount] += hits + carWrecks;
 		}
+	}
+
+	/// <summary>
+	/// Wrecks the traffic or police car on t; 1 when it was still driving, else 0.
+	/// </summary>
+	int wreck(Transform t){
+		Car car = t.GetComponent<Car> ();
+		PoliceCarV2 police = t.GetComponent<PoliceCarV2> ();
+		if (car != null && !car.isWrecked ()) {
+			car.hitByShockWave ();
+			return 1;
+		}
+		if (police != null && !police.isWrecked ()) {
+			police.onWreck ();
+			return 1;
+		}
+		return 0;
 	}
 }

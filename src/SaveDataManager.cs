@@ -34,12 +34,12 @@ public static class SaveDataManager
 	private const string KEY_LASTCARSELECTED = "KEY_LASTCARSELECTED"; // written by LoadingScreen
 
 	// List sizes MissionGrid and StageMaster index: career counters 0-38 (StageMaster keeps 40),
-	// one reward flag per career node (45), daily counters 0-12 (StageMaster keeps 15) and daily
-	// reward flags up to index 29.
+	// one reward flag per career node (45), daily counters 0-12 (StageMaster keeps 15) and one
+	// reward flag per daily node (28).
 	private const int MISSION_VAR_COUNT = 40;
 	private const int MISSION_REWARD_COUNT = 45;
 	private const int DAILY_VAR_COUNT = 15;
-	private const int DAILY_REWARD_COUNT = 30;
+	private const int DAILY_REWARD_COUNT = 28;
 
 	/// <summary>
 	/// Everything the menus read back after a restart; called once at start, before the title
@@ -67,7 +67,7 @@ public static class SaveDataManager
 		ES2.Save(CarInfo.diamondAvailable, KEY_DIAMOND);
 	}
 
-	public static void loadCP()
+	private static void loadCP()
 	{
 		CarInfo.cpAvailable = load(KEY_CP, CarInfo.cpAvailable);
 		CarInfo.diamondAvailable = load(KEY_DIAMOND, CarInfo.diamondAvailable);
@@ -86,7 +86,7 @@ public static class SaveDataManager
 		}
 	}
 
-	public static void loadAllCarStats()
+	private static void loadAllCarStats()
 	{
 		for (int i = 0; i < CarInfo.BaseStates.Length; i++) {
 			CarInfo.BaseStates[i] = load(KEY_CAR + i, CarInfo.BaseStates[i]);
@@ -100,7 +100,7 @@ public static class SaveDataManager
 		ES2.Save(RaceInfo.tech, KEY_TECH);
 	}
 
-	public static void loadInventory()
+	private static void loadInventory()
 	{
 		copyInto(load<int[]>(KEY_INVENTORY, null), RaceInfo.techInventory);
 		copyInto(load<int[]>(KEY_TECH, null), RaceInfo.tech);
@@ -200,11 +200,6 @@ public static class SaveDataManager
 		ES2.Save(value, key);
 	}
 
-	public static int loadInt(string key)
-	{
-		return load(key, 0);
-	}
-
 	public static void saveBool(string key, bool value)
 	{
 		ES2.Save(value, key);
@@ -222,7 +217,7 @@ public static class SaveDataManager
 		ES2.Save(RaceInfo.rankedLoss, KEY_RANKEDLOSS);
 	}
 
-	public static void loadWinLossRatio()
+	private static void loadWinLossRatio()
 	{
 		RaceInfo.rankedWin = load(KEY_RANKEDWIN, RaceInfo.rankedWin);
 		RaceInfo.rankedLoss = load(KEY_RANKEDLOSS, RaceInfo.rankedLoss);
@@ -245,7 +240,7 @@ public static class SaveDataManager
 		ES2.Save(UserInfo.password, KEY_PASSWORD);
 	}
 
-	public static void loadUser()
+	private static void loadUser()
 	{
 		UserInfo.username = load(KEY_USERNAME, UserInfo.username) ?? string.Empty;
 		UserInfo.password = load(KEY_PASSWORD, UserInfo.password) ?? string.Empty;

@@ -46,10 +46,4 @@ public class ES2
     }
 
     public static List<T> LoadList<T>(string key) { return Load<List<T>>(key); }
-
-    public static void Delete(string key)
-    {
-        string path = PathOf(key);
-        if (File.Exists(path)) File.Delete(path);
-    }
 }

@@ -1,8 +1,5 @@
-// Stand-in for the Facebook SDK: the namespace StageMaster imports and a sign-in that is never signed in.
+// Stand-in for the Facebook SDK: the namespace StageMaster imports (it calls nothing in it).
 namespace Facebook
 {
-    public static class FB
-    {
-        public static bool IsLoggedIn { get { return false; } }
-    }
+    public static class FB { }
 }

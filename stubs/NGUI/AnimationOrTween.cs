@@ -1,5 +1,5 @@
 // Stand-in for NGUI's AnimationOrTween namespace: the play direction used by UIPlayTween.
 namespace AnimationOrTween
 {
-	public enum Direction { Reverse = -1, Toggle = 0, Forward = 1 }
+	public enum Direction { Reverse = -1, Forward = 1 }
 }

@@ -3,14 +3,10 @@ using System.Collections.Generic;
 
 public class BetterList<T>
 {
-	public T[] buffer = new T[8];
+	T[] buffer = new T[8];
 	public int size = 0;
 
-	public T this[int i]
-	{
-		get { return buffer[i]; }
-		set { buffer[i] = value; }
-	}
+	public T this[int i] { get { return buffer[i]; } }
 
 	public IEnumerator<T> GetEnumerator()
 	{
@@ -29,21 +25,5 @@ public class BetterList<T>
 		--size;
 		System.Array.Copy(buffer, index + 1, buffer, index, size - index);
 		buffer[size] = default(T);
-	}
-
-	public bool Remove(T item)
-	{
-		int i = System.Array.IndexOf(buffer, item, 0, size);
-		if (i < 0) return false;
-		RemoveAt(i);
-		return true;
-	}
-
-	public bool Contains(T item) { return System.Array.IndexOf(buffer, item, 0, size) >= 0; }
-
-	public void Clear()
-	{
-		System.Array.Clear(buffer, 0, size);
-		size = 0;
 	}
 }

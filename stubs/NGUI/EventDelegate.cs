@@ -9,25 +9,21 @@ public class EventDelegate
 	public MonoBehaviour target;
 	public string methodName;
 
-	public EventDelegate() { }
 	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 
-	public bool isValid { get { return target != null && !string.IsNullOrEmpty(methodName); } }
-
-	// Calls the parameterless method (any visibility, also inherited); false if it could not.
-	public bool Execute()
+	// Calls the parameterless method (any visibility, also inherited).
+	void Execute()
 	{
-		if (!isValid) return false;
+		if (target == null || string.IsNullOrEmpty(methodName)) return;
 		const BindingFlags flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		for (System.Type t = target.GetType(); t != null; t = t.BaseType)
 		{
 			MethodInfo m = t.GetMethod(methodName, flags, null, System.Type.EmptyTypes, null);
 			if (m == null) continue;
 			m.Invoke(m.IsStatic ? null : target, null);
-			return true;
+			return;
 		}
 		Debug.LogWarning("EventDelegate: no method " + methodName + "() on " + target.GetType().Name);
-		return false;
 	}
 
 	public static void Execute(List<EventDelegate> list)
@@ -47,12 +43,5 @@ public class EventDelegate
 			if (d != null && d.target == del.target && d.methodName == del.methodName) return d;
 		list.Add(del);
 		return del;
-	}
-
-	public static void Set(List<EventDelegate> list, EventDelegate del)
-	{
-		if (list == null) return;
-		list.Clear();
-		Add(list, del);
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's inventory example InvDatabase: the item kinds of one database; ids are databaseID << 16 | id16.
+// Stand-in for NGUI's inventory example InvDatabase: one database's item kinds; ids are database << 16 | id16, every database here 0.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,7 +6,6 @@ public class InvDatabase : MonoBehaviour
 {
 	static readonly List<InvDatabase> mAll = new List<InvDatabase>();
 
-	public int databaseID = 0;
 	public List<InvBaseItem> items = new List<InvBaseItem>();
 
 	// The enabled databases.
@@ -24,13 +23,10 @@ public class InvDatabase : MonoBehaviour
 
 	public static InvBaseItem FindByID(int id)
 	{
-		int dbID = id >> 16, itemID = id & 0xFFFF;
+		if (id >> 16 != 0) return null;
 		foreach (InvDatabase db in list)
-		{
-			if (db.databaseID != dbID) continue;
 			foreach (InvBaseItem item in db.items)
-				if (item != null && item.id16 == itemID) return item;
-		}
+				if (item != null && item.id16 == id) return item;
 		return null;
 	}
 }

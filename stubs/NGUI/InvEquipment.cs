@@ -5,8 +5,6 @@ public class InvEquipment : MonoBehaviour
 {
 	InvGameItem[] mItems;
 
-	public InvGameItem[] equippedItems { get { return mItems; } }
-
 	// Puts the item in its slot; returns what was there (or the item itself if it does not fit).
 	public InvGameItem Replace(InvBaseItem.Slot slot, InvGameItem item)
 	{

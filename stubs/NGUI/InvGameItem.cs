@@ -4,12 +4,11 @@ public class InvGameItem
 {
 	public enum Quality { Broken, Cursed, Damaged, Worn, Sturdy, Polished, Improved, Crafted, Superior, Enchanted, Epic, Legendary }
 
-	public int baseItemID;
 	public Quality quality = Quality.Sturdy;
 	public int itemLevel = 1;
 	public InvBaseItem baseItem;
 
-	public InvGameItem(int id, InvBaseItem bi) { baseItemID = id; baseItem = bi; }
+	public InvGameItem(int id, InvBaseItem bi) { baseItem = bi; }
 
 	public string name { get { return baseItem == null ? null : quality + " " + baseItem.name; } }
 }

@@ -6,23 +6,12 @@ public class TweenAlpha : UITweener
 	public float from = 1f;
 	public float to = 1f;
 
-	public float value
+	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		get
-		{
-			UIWidget w = GetComponent<UIWidget>();
-			if (w != null) return w.alpha;
-			UIPanel p = GetComponent<UIPanel>();
-			return p != null ? p.alpha : 0f;
-		}
-		set
-		{
-			UIWidget w = GetComponent<UIWidget>();
-			if (w != null) { w.alpha = value; return; }
-			UIPanel p = GetComponent<UIPanel>();
-			if (p != null) p.alpha = value;
-		}
+		float value = from + (to - from) * factor;
+		UIWidget w = GetComponent<UIWidget>();
+		UIPanel p = GetComponent<UIPanel>();
+		if (w != null) w.alpha = value;
+		else if (p != null) p.alpha = value;
 	}
-
-	protected override void OnUpdate(float factor, bool isFinished) { value = from + (to - from) * factor; }
 }

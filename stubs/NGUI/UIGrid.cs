@@ -1,14 +1,9 @@
-// Stand-in for NGUI's UIGrid: keeps its children in order and lays them out in cells as localPosition.
+// Stand-in for NGUI's UIGrid: keeps its children in order and lays them out downwards, one a row (as this game's grids are set).
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine = 0;
-	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 
 	[System.NonSerialized] List<Transform> mOrder;
@@ -44,17 +39,10 @@ public class UIGrid : MonoBehaviour
 		return list;
 	}
 
-	// Horizontal fills rows of maxPerLine (0 = one row) left to right; Vertical fills columns downwards.
 	public void Reposition()
 	{
 		BetterList<Transform> list = GetChildList();
 		for (int i = 0; i < list.size; ++i)
-		{
-			int a = maxPerLine > 0 ? i % maxPerLine : i;
-			int b = maxPerLine > 0 ? i / maxPerLine : 0;
-			float x = arrangement == Arrangement.Horizontal ? a * cellWidth : b * cellWidth;
-			float y = arrangement == Arrangement.Horizontal ? -b * cellHeight : -a * cellHeight;
-			list[i].localPosition = new Vector3(x, y, list[i].localPosition.z);
-		}
+			list[i].localPosition = new Vector3(0f, -i * cellHeight, list[i].localPosition.z);
 	}
 }

@@ -6,5 +6,5 @@ public class UIPanel : MonoBehaviour
 	public float alpha = 1f;
 	public float width = 0f;
 	public float height = 0f;
-	public Vector2 clipOffset = Vector2.zero;
+	public Vector2 clipOffset;
 }

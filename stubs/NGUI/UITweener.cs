@@ -4,7 +4,7 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Style { Once, Loop, PingPong }
+	public enum Style { Once, PingPong }
 
 	public Style style = Style.Once;
 	public float delay = 0f;
@@ -17,14 +17,6 @@ public abstract class UITweener : MonoBehaviour
 	bool mStarted = false;
 	float mWait = 0f;
 	[System.NonSerialized] List<System.Action> mOnce;
-
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = value < 0f ? 0f : (value > 1f ? 1f : value); }
-	}
-
-	public bool isForward { get { return mDirection > 0f; } }
 
 	public void PlayForward() { Play(true); }
 	public void PlayReverse() { Play(false); }
@@ -44,7 +36,7 @@ public abstract class UITweener : MonoBehaviour
 		Sample(mFactor, false);
 	}
 
-	public void Sample(float factor, bool isFinished) { OnUpdate(factor < 0f ? 0f : (factor > 1f ? 1f : factor), isFinished); }
+	void Sample(float factor, bool isFinished) { OnUpdate(factor < 0f ? 0f : (factor > 1f ? 1f : factor), isFinished); }
 
 	protected abstract void OnUpdate(float factor, bool isFinished);
 
@@ -62,11 +54,7 @@ public abstract class UITweener : MonoBehaviour
 		if (mWait > 0f) { mWait -= dt; return; }
 
 		mFactor += mDirection * (duration > 0f ? dt / duration : 1f);
-		if (style == Style.Loop)
-		{
-			if (mFactor > 1f || mFactor < 0f) mFactor -= (float)System.Math.Floor(mFactor);
-		}
-		else if (style == Style.PingPong)
+		if (style == Style.PingPong)
 		{
 			if (mFactor > 1f) { mFactor = 2f - mFactor; mDirection = -1f; }
 			else if (mFactor < 0f) { mFactor = -mFactor; mDirection = 1f; }

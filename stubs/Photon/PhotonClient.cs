@@ -1,5 +1,5 @@
-// Stand-in for PUN classic's networking peer and PhotonHandler: client state, the one exit for outgoing operations (to the relay
-// on 127.0.0.1:PHOTON_RELAY_PORT, stubs/Server/Relay.cs), and callbacks delivered in the frame loop.
+// Stand-in for PUN classic's networking peer and PhotonHandler: client state, outgoing operations and callbacks.
+// Send is the one exit to the relay (127.0.0.1:PHOTON_RELAY_PORT, stubs/Server/Relay.cs); callbacks arrive in the frame loop.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -68,7 +68,7 @@ internal static class PhotonClient
                 break;
             case "Instantiate":
                 m = new JsonObject { ["op"] = "inst", ["prefab"] = (string)args[0], ["pos"] = PhotonWire.Pack(args[1]), ["rot"] = PhotonWire.Pack(args[2]),
-                    ["data"] = PhotonWire.Pack(args[4]), ["view"] = (int)args[5] };
+                    ["data"] = PhotonWire.Pack(args[3]), ["view"] = (int)args[4] };
                 break;
             case "Serialize": m = new JsonObject { ["op"] = "ser", ["views"] = (JsonArray)args[0] }; break;
             case "PrivateMessage": m = new JsonObject { ["op"] = "pm", ["to"] = (string)args[0], ["msg"] = PhotonWire.Pack(args[1]) }; break;
@@ -101,11 +101,11 @@ internal static class PhotonClient
         if (to == null ? target == PhotonTargets.All : to == player) view.ExecuteRpc(method, args, player);
     }
 
-    internal static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group, object[] data)
+    internal static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, object[] data)
     {
         int viewId = player.actor * 1000 + ++lastViewId;
         GameObject go = Spawn(prefabName, position, rotation, data, player.actor, viewId);
-        if (go != null) Send("Instantiate", prefabName, position, rotation, group, data, viewId);
+        if (go != null) Send("Instantiate", prefabName, position, rotation, data, viewId);
         return go;
     }
 

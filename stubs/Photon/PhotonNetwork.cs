@@ -43,11 +43,7 @@ public static class PhotonNetwork
         return PhotonClient.Send("PrivateMessage", userName, message);
     }
 
-    public static bool ConnectUsingSettings(string gameVersion)
-    {
-        if (connected) { Debug.LogWarning("ConnectUsingSettings() failed. Can only connect while in state 'Disconnected'."); return false; }
-        return PhotonClient.Connect(gameVersion);
-    }
+    public static bool ConnectUsingSettings(string gameVersion) { return PhotonClient.Connect(gameVersion); }
 
     public static void Disconnect()
     {
@@ -76,8 +72,8 @@ public static class PhotonNetwork
 
     public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group, object[] data)
     {
-        if (!connected || !inRoom) { Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Client should be in a room."); return null; }
-        return PhotonClient.Instantiate(prefabName, position, rotation, group, data);
+        if (!inRoom) { Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Client should be in a room."); return null; }
+        return PhotonClient.Instantiate(prefabName, position, rotation, data);
     }
 
     static bool Operation(string op, params object[] args)

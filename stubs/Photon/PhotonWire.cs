@@ -1,5 +1,5 @@
-// Stand-in for the Photon client library's peer (ExitGames PhotonPeer): a TCP link to the relay (stubs/Server/Relay.cs),
-// one JSON object a line, read on a background thread, and the typed encoding of the values that travel.
+// Stand-in for the Photon client library's peer (ExitGames PhotonPeer): a TCP link to the relay (stubs/Server/Relay.cs).
+// One JSON object a line, read on a background thread, and the typed encoding of the values that travel.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -6,10 +6,9 @@ static class Program
 {
 	public static int Main(string[] args)
 	{
-		int port = WebServer.PortSetting();
-		WebServer web = new WebServer(port);
+		WebServer web = new WebServer(WebServer.PortSetting());
 		web.Start();
-		Console.WriteLine("web server stand-in on 127.0.0.1:" + port);
+		Console.WriteLine("web server stand-in on 127.0.0.1:" + web.Port);
 		Relay relay = new Relay(Relay.PortSetting());
 		relay.Start();
 		Console.WriteLine("photon relay stand-in on 127.0.0.1:" + relay.Port);

@@ -1,5 +1,5 @@
-// Stand-in for the Photon cloud (PUN classic's master and game servers): a plain relay on 127.0.0.1 that holds lobbies,
-// rooms and players and passes RPCs, instantiations, serialized views, property changes and private messages.
+// Stand-in for the Photon cloud (PUN classic's master and game servers): a plain relay on 127.0.0.1.
+// It holds lobbies, rooms and players and passes RPCs, instantiations, serialized views, property changes and private messages.
 // Protocol: one JSON object a line each way, {"op": NAME, ...}. Game values come tagged by the client
 // (stubs/Photon/PhotonWire.cs) and pass through untouched. Each request (hello, lobby, create, join, joinOrCreate,
 // random, leave) gets exactly one answer, marked "re": true; everything else is an event. Nothing is kept on disk.
@@ -7,11 +7,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.Json.Nodes;
-using System.Threading.Tasks;
 
 public class Relay : LoopbackServer
 {
@@ -115,7 +113,7 @@ public class Relay : LoopbackServer
 			Leave(c, new JsonObject { ["op"] = "left", ["re"] = true });
 			break;
 		case "kick": // master client only; the kicked player leaves the room as if it had asked to
-			Client target = r == null ? null : r.players.Find(p => p.actor == (int)m["actor"]);
+			Client target = Player(r, m);
 			if (target != null && target != c && c.actor == r.Master)
 				Leave(target, new JsonObject { ["op"] = "left" });
 			break;
@@ -141,7 +139,7 @@ public class Relay : LoopbackServer
 			ToOthers(c, m);
 			break;
 		case "pprops":
-			Client owner = r == null ? null : r.players.Find(p => p.actor == (int)m["actor"]);
+			Client owner = Player(r, m);
 			if (owner == null)
 				break;
 			Merge(owner.props, (JsonObject)m["props"]);
@@ -245,6 +243,12 @@ public class Relay : LoopbackServer
 			answer["rooms"] = RoomList(c.lobby);
 			Send(c, answer);
 		}
+	}
+
+	// The player in room r with the message's "actor" number (null when none).
+	static Client Player(Room r, JsonObject m)
+	{
+		return r == null ? null : r.players.Find(p => p.actor == (int)m["actor"]);
 	}
 
 	static JsonObject PlayerInfo(Client p)

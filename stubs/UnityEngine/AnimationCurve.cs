@@ -8,11 +8,7 @@ namespace UnityEngine
         public float time, value, inTangent, outTangent;
         int m_TangentMode; // read and written by reflection (CurveExtended.KeyframeUtil)
 
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; m_TangentMode = 0;
-        }
+        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0f; m_TangentMode = 0; }
     }
 
     public class AnimationCurve
@@ -36,7 +32,6 @@ namespace UnityEngine
             }
         }
         public int length { get { return m_Keys.Length; } }
-        public Keyframe this[int index] { get { return m_Keys[index]; } }
 
         public float Evaluate(float time)
         {

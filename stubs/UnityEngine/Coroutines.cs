@@ -1,12 +1,10 @@
-// Stand-in for Unity's coroutine types (Unity 4): YieldInstruction, Coroutine, WaitForSeconds, AsyncOperation.
+// Stand-in for Unity's coroutine types (Unity 4): Coroutine, WaitForSeconds, AsyncOperation.
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -16,13 +14,13 @@ namespace UnityEngine
         internal bool done;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal int level, frame;
         public bool isDone { get; internal set; }

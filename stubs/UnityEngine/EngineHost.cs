@@ -20,12 +20,11 @@ namespace UnityEngine
         static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>();
         static readonly Dictionary<string, GameObject> prefabCache = new Dictionary<string, GameObject>();
         static readonly List<AsyncOperation> asyncLoads = new List<AsyncOperation>();
-        static readonly List<KeyValuePair<string, object[]>> broadcasts = new List<KeyValuePair<string, object[]>>();
         static List<GameObject> recording;
         internal static int building, frameCount;
         internal static double time, fixedTime, levelTime;
         static bool inFrame;
-        static int pendingLoad = -1, loopThread = -1;
+        static int pendingLoad = -1;
 
         public static bool QuitRequested { get; internal set; }
 
@@ -58,7 +57,6 @@ namespace UnityEngine
         public static void Step()
         {
             inFrame = true;
-            loopThread = Environment.CurrentManagedThreadId;
             try
             {
                 frameCount++;
@@ -66,7 +64,6 @@ namespace UnityEngine
                 float dt = FrameTime * Time.timeScale;
                 time += dt; levelTime += dt;
                 Time.deltaTime = dt;
-                DrainBroadcasts();
                 RunStarts();
                 float fdt = Time.fixedDeltaTime;
                 while (fdt > 0f && fixedTime + fdt <= time + 1e-9)
@@ -92,23 +89,11 @@ namespace UnityEngine
             finally { inFrame = false; }
         }
 
+        // PUN's callbacks: the method (any visibility) on every enabled script of an active object.
         public static void Broadcast(string method, params object[] args)
         {
-            if (args == null) args = new object[0];
-            if (loopThread != -1 && Environment.CurrentManagedThreadId != loopThread)
-            {
-                lock (broadcasts) broadcasts.Add(new KeyValuePair<string, object[]>(method, args));
-                return;
-            }
             foreach (MonoBehaviour b in behaviours.ToArray())
                 if (!b.destroyed && b.enabledField && b.go.activeInHierarchy) Call(b, method, args, true);
-        }
-
-        static void DrainBroadcasts()
-        {
-            KeyValuePair<string, object[]>[] list;
-            lock (broadcasts) { list = broadcasts.ToArray(); broadcasts.Clear(); }
-            foreach (var kv in list) Broadcast(kv.Key, kv.Value);
         }
 
         public static void Reset()
@@ -117,8 +102,8 @@ namespace UnityEngine
             foreach (GameObject g in objects.ToArray()) if (g.transform.parentField == null) DestroyTree(g);
             objects.Clear(); behaviours.Clear(); colliders.Clear(); bodies.Clear(); coroutines.Clear();
             startQueue.Clear(); destroyQueue.Clear(); scenes.Clear(); prefabs.Clear(); prefabCache.Clear();
-            asyncLoads.Clear(); lock (broadcasts) broadcasts.Clear();
-            recording = null; pendingLoad = -1; loopThread = -1;
+            asyncLoads.Clear();
+            recording = null; pendingLoad = -1;
             frameCount = 0; time = fixedTime = levelTime = 0;
             Time.timeScale = 1f; Time.deltaTime = 0f; Time.fixedDeltaTime = 0.02f;
             Input.Clear(); Event.current = null; Physics.Clear();

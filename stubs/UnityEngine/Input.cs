@@ -29,11 +29,9 @@ namespace UnityEngine
         internal static void Clear() { queued.Clear(); down.Clear(); up.Clear(); }
 
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
     }
 
-    public enum EventType { MouseDown = 0, MouseUp = 1, KeyDown = 4, KeyUp = 5, Repaint = 7, Layout = 8 }
+    public enum EventType { MouseDown = 0, KeyDown = 4, KeyUp = 5 }
 
     public sealed class Event
     {

@@ -4,25 +4,23 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0, VelocityChange = 2 }
 
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32,
-        FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeAll = 126
     }
 
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
 
         internal Rigidbody attachedRigidbody
         {
             get
             {
-                for (Transform t = transform; t != null; t = t.parentField) { Rigidbody r = t.gameObject.rigidbody; if (r != null) return r; }
+                for (Transform t = transform; t != null; t = t.parentField) { Rigidbody r = t.GetComponent<Rigidbody>(); if (r != null) return r; }
                 return null;
             }
         }
@@ -37,7 +35,7 @@ namespace UnityEngine
             min = c - e; max = c + e;
         }
 
-        internal bool Live { get { return enabled && !destroyed && go.activeInHierarchy; } }
+        internal bool Live { get { return !destroyed && go.activeInHierarchy; } }
     }
 
     public class BoxCollider : Collider
@@ -51,23 +49,12 @@ namespace UnityEngine
     {
         public Vector3 velocity { get; set; }
         public float mass { get; set; } = 1f;
-        public bool useGravity { get; set; } = true;
-        public bool isKinematic { get; set; }
         public RigidbodyConstraints constraints { get; set; }
 
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (isKinematic) return;
-            float m = mass > 0f ? mass : 1f;
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force * (Time.fixedDeltaTime / m); break;
-                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force / m; break;
-                default: velocity += force; break;
-            }
+            velocity += mode == ForceMode.Force ? force * (Time.fixedDeltaTime / (mass > 0f ? mass : 1f)) : force;
         }
 
         // Torque is not simulated: the force acts on the centre.
@@ -90,8 +77,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
     public struct ContactPoint
@@ -102,8 +87,6 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider { get; internal set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
         public ContactPoint[] contacts { get; internal set; }
     }
 
@@ -134,7 +117,7 @@ namespace UnityEngine
                 c.Box(out Vector3 min, out Vector3 max);
                 if (!Slab(origin, dir, min, max, out float t) || t > best) continue;
                 best = t; any = true;
-                hitInfo = new RaycastHit { collider = c, point = origin + dir * t, distance = t };
+                hitInfo = new RaycastHit { collider = c, point = origin + dir * t };
             }
             return any;
         }
@@ -177,10 +160,10 @@ namespace UnityEngine
         {
             foreach (Rigidbody rb in EngineHost.bodies.ToArray())
             {
-                if (!rb.Live || rb.isKinematic) continue;
+                if (!rb.Live) continue;
                 RigidbodyConstraints k = rb.constraints;
                 Vector3 v = rb.velocity;
-                if (rb.useGravity) v.y += Gravity * dt;
+                v.y += Gravity * dt;
                 if ((k & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
                 if ((k & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
                 if ((k & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;

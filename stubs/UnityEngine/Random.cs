@@ -3,10 +3,9 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static int s_seed;
         static System.Random s_rng = new System.Random(0);
 
-        public static int seed { get { return s_seed; } set { s_seed = value; s_rng = new System.Random(value); } }
+        public static int seed { set { s_rng = new System.Random(value); } }
         public static float value { get { return (float)s_rng.NextDouble(); } }
 
         public static int Range(int min, int max) { return max <= min ? min : s_rng.Next(min, max); }

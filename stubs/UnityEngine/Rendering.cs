@@ -1,29 +1,22 @@
-// Stand-in for Unity 4 visuals as plain state holders: Renderer, Material, Camera, LineRenderer, ParticleSystem(+Renderer), Animator.
+// Stand-in for Unity 4 visuals (Renderer, Material, Camera, LineRenderer, ParticleSystem(+Renderer), Animator): nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public class Material : Object
     {
-        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
+        public void SetColor(string propertyName, Color color) { }
     }
 
     public class Renderer : Component
     {
         Material mat;
-        public bool enabled { get; set; } = true;
-        public Material material { get { return mat ?? (mat = new Material()); } set { mat = value; } }
+        public Material material { get { return mat ?? (mat = new Material()); } }
     }
 
     public class LineRenderer : Renderer
     {
-        readonly List<Vector3> points = new List<Vector3>();
-        public void SetPosition(int index, Vector3 position)
-        {
-            while (points.Count <= index) points.Add(Vector3.zero);
-            points[index] = position;
-        }
+        public void SetPosition(int index, Vector3 position) { }
     }
 
     public class ParticleSystemRenderer : Renderer
@@ -56,9 +49,6 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        readonly Dictionary<int, float> floats = new Dictionary<int, float>();
-        readonly HashSet<string> triggers = new HashSet<string>();
-
         // Stable across runs (string.GetHashCode is not).
         public static int StringToHash(string name)
         {
@@ -67,7 +57,7 @@ namespace UnityEngine
             return (int)h;
         }
 
-        public void SetFloat(int id, float value) { floats[id] = value; }
-        public void SetTrigger(string name) { triggers.Add(name); }
+        public void SetFloat(int id, float value) { }
+        public void SetTrigger(string name) { }
     }
 }

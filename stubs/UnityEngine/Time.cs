@@ -4,9 +4,8 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; internal set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
-        public static float time { get { return (float)EngineHost.time; } }
         public static float timeSinceLevelLoad { get { return (float)EngineHost.levelTime; } }
     }
 }

@@ -1,7 +1,4 @@
-// Stand-in for UnityEngine's Vector2 (Unity 4): a 2D vector that converts to and from Vector3.
-using System;
-using System.Globalization;
-
+// Stand-in for UnityEngine's Vector2 (Unity 4): a 2D vector (mouse position, panel clip offset).
 namespace UnityEngine
 {
     public struct Vector2
@@ -9,12 +6,5 @@ namespace UnityEngine
         public float x, y;
 
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-
-        public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-
-        public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
-        public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-
-        public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y); }
     }
 }

@@ -28,7 +28,7 @@ namespace UnityEngine
             catch (Exception e) { failure = e.GetBaseException().Message; }
         }
 
-        public bool isDone { get { return task.IsCompleted; } }
+        bool isDone { get { return task.IsCompleted; } }
         // A coroutine waiting on it blocks the loop until the request ends: in simulated time a request takes one frame.
         internal bool WaitDone() { task.Wait(TimeSpan.FromSeconds(15)); return task.IsCompleted; }
         public string text { get { return isDone ? body : ""; } }

@@ -27,7 +27,7 @@ namespace UnityEngine
                         if (f.GetValue(c) as Object == null) f.SetValue(c, Link(c, f, pool, depth));
         }
 
-        // Public or [SerializeField] instance fields of project types (not the stand-ins' own) that link a GameObject,
+        // Public instance fields of project types (not the stand-ins' own) that link a GameObject,
         // Transform or component; arrays, lists and [HideInInspector]/[NonSerialized] fields are left out.
         static List<FieldInfo> LinkFields(Type type)
         {
@@ -39,7 +39,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     Type ft = f.FieldType;
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)
+                    if (f.IsPublic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)
                         && !f.IsDefined(typeof(HideInInspector), true)
                         && (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))) list.Add(f);
                 }

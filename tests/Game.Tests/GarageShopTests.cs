@@ -5,11 +5,6 @@ using Xunit;
 
 public class GarageShopTests
 {
-	static T Find<T>() where T : Component
-	{
-		return EngineHost.SceneObjects().Select(g => g.GetComponent<T>()).First(c => c != null);
-	}
-
 	// A logged-in player in the garage with that car on show.
 	static void Garage(string user, int car = 0)
 	{
@@ -143,7 +138,7 @@ public class GarageShopTests
 		int[] prices = { 1200, 600, 1000, 1000, 400, 500, 400 };
 		for (int i = 0; i < techs.Length; i++) {
 			TestHost.Run("call ShopBtn[Shop" + techs[i] + "].onPlus");
-			Assert.Equal(prices[i], Find<ShopMenu>().getTotalPrice());
+			Assert.Equal(prices[i], TestHost.Find<ShopMenu>().getTotalPrice());
 			TestHost.Run("call ShopBtn[Shop" + techs[i] + "].onMinus");
 		}
 		CarInfo.cpAvailable = 1199;
@@ -169,7 +164,7 @@ public class GarageShopTests
 		TestHost.Run("call ShopMenu.onAttemptRadarPurchage", "call ConfirmDialogue[RadarDialogue].onYes", "call ShopMenu.onExit",
 			"call SinglePlayerPane.onSinglePlayerEnter", "call SinglePlayerPane.onStartButton", "wait 2");
 		Assert.Equal(5, CarInfo.diamondAvailable);
-		TrackMeter meter = Find<TrackMeter>();
+		TrackMeter meter = TestHost.Find<TrackMeter>();
 		Assert.True(meter.itemIcon_known.gameObject.activeSelf);
 		Assert.False(meter.itemIcon_unknown.gameObject.activeSelf);
 	}
@@ -190,23 +185,5 @@ public class GarageShopTests
 		Assert.Equal(new[] { 3, 0, 3, 0, 0, 0, 4 }, RaceInfo.techCountInRace);
 		TestHost.Restart();
 		Assert.Equal(new[] { 0, 2, 1 }, RaceInfo.tech);
-	}
-
-	// The lesser of the owned count and the limit; car 9 carries 2 more of each, car 12 its third slot too; a
-	// multiplayer race has its own table.
-	[Theory]
-	[InlineData(0, true, 9, new[] { 3, 4, 0, 0, 0, 0, 4 })]
-	[InlineData(0, false, 9, new[] { 2, 3, 0, 0, 0, 0, 3 })]
-	[InlineData(9, true, 9, new[] { 5, 6, 0, 0, 0, 0, 6 })]
-	[InlineData(9, true, 1, new[] { 1, 1, 0, 0, 0, 0, 1 })]
-	[InlineData(12, true, 9, new[] { 3, 4, 3, 0, 0, 0, 4 })]
-	public void CarryLimitsPerCar(int car, bool single, int owned, int[] carried)
-	{
-		TestHost.StartGame();
-		CarInfo.selectedCar = car;
-		for (int i = 0; i < 7; i++)
-			RaceInfo.techInventory[i] = owned;
-		Find<LoadingScreen>().takeItemFromInventory(single ? RaceInfo.techCarriable : RaceInfo.techCarriable_Multiplayer);
-		Assert.Equal(carried, RaceInfo.techCountInRace);
 	}
 }

@@ -10,8 +10,6 @@ public class MenuTests
 {
 	const string OpenMissions = "call PlayTweenPlayer[MissionPanel].onEnter", OpenInbox = "call PlayTweenPlayer[InboxPanel].onEnter";
 
-	static T Find<T>() where T : Component { return EngineHost.SceneObjects().Select(g => g.GetComponent<T>()).First(c => c != null); }
-
 	static int Count(string text) { return Regex.Matches(TestHost.Screen(), Regex.Escape(text)).Count; }
 
 	// A second account on the server, with scores posted as a race would.
@@ -52,15 +50,15 @@ public class MenuTests
 		SaveDataManager.saveDateOfYear(); // today: no daily reset
 		int cp = CarInfo.cpAvailable, diamonds = CarInfo.diamondAvailable;
 		TestHost.Run(OpenMissions, "wait 1");
-		Assert.Equal(daily, Find<MissionGrid>().dailyTag.gameObject.activeSelf);
+		Assert.Equal(daily, TestHost.Find<MissionGrid>().dailyTag.gameObject.activeSelf);
 		Assert.Contains("[MissionDescr] " + next, TestHost.Screen());
 		TestHost.Run("call MissionContainer.onClaimBtn");
 		Assert.Equal((cp + cpGain, diamonds + diamondGain), (CarInfo.cpAvailable, CarInfo.diamondAvailable));
 		TestHost.Run("call MissionGrid.toggleMissionTag");
 		Assert.DoesNotContain(next, TestHost.Screen());
 		TestHost.Run("call MissionGrid.loadGrid");
-		Assert.Equal(0, Find<MissionGrid>().mission_rewardReady.size);
-		Assert.True(Find<MissionGrid>().dailyTag.gameObject.activeSelf);
+		Assert.Equal(0, TestHost.Find<MissionGrid>().mission_rewardReady.size);
+		Assert.True(TestHost.Find<MissionGrid>().dailyTag.gameObject.activeSelf);
 	}
 
 	// The saved day of the year decides: the same day keeps the daily counters and claims, another day clears and saves them.
@@ -95,7 +93,7 @@ public class MenuTests
 		Post(high, column + "=5002");
 		TestHost.Run("call LeaderBoardPan.OnEnterFromTitle", "call LeaderGrid." + tab);
 		List<LeaderNode> rows = new List<LeaderNode>();
-		foreach (Transform t in Find<LeaderGrid>().grid.GetChildList())
+		foreach (Transform t in TestHost.Find<LeaderGrid>().grid.GetChildList())
 			rows.Add(t.GetComponent<LeaderNode>());
 		Assert.Equal(Enumerable.Range(1, rows.Count).Select(i => i.ToString()), rows.Select(r => r.label_rank.text));
 		List<int> scores = rows.Select(r => int.Parse(r.label_score.text)).ToList();
@@ -114,7 +112,7 @@ public class MenuTests
 		for (int i = 0; i < 101; i++)
 			Post("filler" + i, "carwreck=" + (1000 + i));
 		TestHost.Run("call LeaderBoardPan.OnEnterFromTitle");
-		Assert.Equal(100, Find<LeaderGrid>().grid.GetChildList().size);
+		Assert.Equal(100, TestHost.Find<LeaderGrid>().grid.GetChildList().size);
 		Assert.DoesNotContain("[LeaderName] rankme", TestHost.Screen());
 		TestHost.Run("call LeaderGrid.onMyRankingBtn");
 		Assert.Contains("[LeaderName] rankme", TestHost.Screen());
@@ -131,7 +129,7 @@ public class MenuTests
 		TestHost.StartGame("refused");
 		UserInfo.password = "changed";
 		TestHost.Run("call LeaderBoardPan.OnEnterFromTitle");
-		Assert.Equal(0, Find<LeaderGrid>().grid.GetChildList().size);
+		Assert.Equal(0, TestHost.Find<LeaderGrid>().grid.GetChildList().size);
 	}
 
 	// PlayerMetGrid's SEND opens the form; the messages reach the recipient's next title once, are announced, and stay read.

@@ -185,9 +185,7 @@ public class MultiplayerTests : IDisposable
 		Assert.Contains("DAILY RANK: 1", TestHost.Screen());
 		int cp = CarInfo.cpAvailable;
 		Assert.True(cp >= 60000 - 10000 + 60000, "credited: " + cp);
-		CarInfo.cpAvailable = RaceInfo.rankedWin = 0;
-		SaveDataManager.loadCP();
-		SaveDataManager.loadWinLossRatio();
+		TestHost.Restart();
 		Assert.Equal((cp, 1, 0), (CarInfo.cpAvailable, RaceInfo.rankedWin, RaceInfo.rankedLoss));
 	}
 

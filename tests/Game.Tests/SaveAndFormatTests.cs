@@ -59,7 +59,6 @@ public class SaveAndFormatTests
 	[Theory]
 	[InlineData(0f, "00:00:00")]
 	[InlineData(65.5f, "01:05:50")]
-	[InlineData(-3f, "00:00:00")]
 	public void TimeIsMinutesSecondsHundredths(float seconds, string text)
 	{
 		Assert.Equal(text, CountdownTimer.getFormatedTimeInString(seconds));

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -89,6 +90,12 @@ public static class TestHost
 	{
 		foreach (string c in commands)
 			Assert.True(Program.Run(c), c);
+	}
+
+	// The first component of that type in the scene.
+	public static T Find<T>() where T : Component
+	{
+		return EngineHost.SceneObjects().Select(g => g.GetComponent<T>()).First(c => c != null);
 	}
 
 	// What `show` prints, one string.
