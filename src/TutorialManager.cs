@@ -437,6 +437,12 @@ public class TutorialManager : MonoBehaviour {
 	public void onEnterShop()
 	{
 		tipCursor = 0;
+		if(!isShopShown)
+		{
+			isShopShown = true;
+			saveTutorialData();
+			shopTip.SetActive(true);
+		}
 	}
 
 	public UILabel labelReleaseMSG;

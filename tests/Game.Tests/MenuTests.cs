@@ -191,16 +191,17 @@ public class MenuTests
 	[Fact]
 	public void EachMenuTipShowsOnce()
 	{
-		string[] menus = { "call SinglePlayerPane.onSinglePlayerEnter", "call GarageManager.onEnter", "call TuneMenu.onEnter" };
-		string[] tips = { "[StartTip]", "[MissionTip]", "[GarageTip0]", "[TuneTip0]" };
+		string[] menus = { "call SinglePlayerPane.onSinglePlayerEnter", "call GarageManager.onEnter", "call TuneMenu.onEnter", "call ShopMenu.onEnterShop" };
+		string[] tips = { "[StartTip]", "[MissionTip]", "[GarageTip0]", "[TuneTip0]", "[ShopTip]" };
 		TestHost.StartGame("newbie");
 		TestHost.Run(menus[0], "wait 1");
 		Assert.Contains(tips[0], TestHost.Screen());
 		TestHost.Run("call TutorialManager.onCloseBtn", menus[0], "wait 1");
 		Assert.Equal(new[] { false, true }, tips.Take(2).Select(t => TestHost.Screen().Contains(t)));
-		TestHost.Run(menus[1], menus[2], "wait 1");
+		TestHost.Run(menus[1], menus[2], menus[3], "wait 1");
 		Assert.Contains(tips[2], TestHost.Screen());
 		Assert.Contains(tips[3], TestHost.Screen());
+		Assert.Contains(tips[4], TestHost.Screen());
 
 		TestHost.Restart();
 		foreach (string menu in menus)
