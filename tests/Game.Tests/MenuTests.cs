@@ -206,6 +206,6 @@ public class MenuTests
 		TestHost.Restart();
 		foreach (string menu in menus)
 			TestHost.Run(menu, "wait 1");
-		Assert.Empty(tips.Where(t => TestHost.Screen().Contains(t)));
+		Assert.DoesNotContain(tips, t => TestHost.Screen().Contains(t));
 	}
 }

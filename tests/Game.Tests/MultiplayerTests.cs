@@ -183,10 +183,24 @@ public class MultiplayerTests : IDisposable
 		Assert.Contains("[MultiKillPrize] 10,000CP", TestHost.Screen());
 		Assert.Contains("[MultiPrizeMoney] 50,000CP", TestHost.Screen());
 		Assert.Contains("DAILY RANK: 1", TestHost.Screen());
+		Assert.Equal((1, 1, 1), (MissionGrid.list_dailymissionVar[MissionGrid.DailyMultiplayerPlayed],
+			MissionGrid.list_dailymissionVar[MissionGrid.DailyOpponentDestroyed], MissionGrid.list_missionVar[MissionGrid.MulPlayerOpponentCarDestroyed]));
 		int cp = CarInfo.cpAvailable;
 		Assert.True(cp >= 60000 - 10000 + 60000, "credited: " + cp);
 		TestHost.Restart();
 		Assert.Equal((cp, 1, 0), (CarInfo.cpAvailable, RaceInfo.rankedWin, RaceInfo.rankedLoss));
+	}
+
+	// Backing out of matchmaking leaves no bet behind, and a single-player run while connected loads the race once.
+	[Fact]
+	public void AfterBackingOutASingleRaceWhileConnectedIsNotChargedAndLoadsOnce()
+	{
+		AtCarSelect("ann");
+		TestHost.Run(Start, "wait 0.5", "call MultiplayerPan.leaveRoomNoKick", "call LoadingScreen.onBackBtn", "wait 0.5");
+		int cp = CarInfo.cpAvailable;
+		TestHost.Run("call CourseSelectHelper.onInfiniteRunBtn", "wait 2");
+		Assert.Equal(cp, CarInfo.cpAvailable);
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(TestHost.Log(), "photonMain connected"));
 	}
 
 	[Fact]

@@ -28,6 +28,19 @@ public class RaceTests
 		return int.Parse(t[0]) * 60 + int.Parse(t[1]) + int.Parse(t[2]) / 100f;
 	}
 
+	// The car select's arrows move on from the car shown, the one last raced.
+	[Fact]
+	public void TheArrowsMoveOnFromTheCarShown()
+	{
+		TestHost.StartGame("iris");
+		CarInfo.BaseStates[1].isUnlocked = CarInfo.BaseStates[2].isUnlocked = true;
+		CarInfo.selectedCar = 2;
+		TestHost.Run("call SinglePlayerPane.onSinglePlayerEnter", "call SinglePlayerPane.onRightArrow");
+		Assert.Equal(0, CarInfo.selectedCar);
+		TestHost.Run("call SinglePlayerPane.onLeftArrow", "call SinglePlayerPane.onLeftArrow");
+		Assert.Equal(1, CarInfo.selectedCar);
+	}
+
 	[Fact]
 	public void ARunGoesFromTheCountdownThroughACheckpointToTimeUpAndTheResultsCreditTheRankBonus()
 	{
