@@ -12,6 +12,7 @@ internal static class PhotonClient
     internal static bool connected;
     internal static TypedLobby lobby = TypedLobby.Default;
     internal static Room room;
+    internal static bool leaving; // LeaveRoom sent: the state is no longer Joined, as PUN's goes to Leaving at once
     internal static RoomInfo[] roomList = new RoomInfo[0];
     internal static readonly PhotonPlayer player = new PhotonPlayer(1);
     internal static readonly List<PhotonPlayer> others = new List<PhotonPlayer>();
@@ -193,6 +194,7 @@ internal static class PhotonClient
                 EngineHost.Broadcast(kind == "random" ? "OnPhotonRandomJoinFailed" : kind == "create" ? "OnPhotonCreateRoomFailed" : "OnPhotonJoinRoomFailed");
                 break;
             case "joined":
+                leaving = false;
                 room = new Room((string)m["room"], 0, (int)m["maxPlayers"]) { isOpen = (bool)m["open"] };
                 Merge(room.customProperties, PhotonWire.UnpackTable(m["props"]));
                 player.actor = (int)m["actor"];
@@ -207,6 +209,7 @@ internal static class PhotonClient
             case "left": // asked for, or kicked; then back in the lobby (autoJoinLobby)
                 if (room == null) break;
                 room = null;
+                leaving = false;
                 others.Clear();
                 EngineHost.Broadcast("OnLeftRoom");
                 LobbyJoined(m);
@@ -262,6 +265,7 @@ internal static class PhotonClient
         connected = false;
         requests.Clear();
         room = null;
+        leaving = false;
         others.Clear();
         roomList = new RoomInfo[0];
         if (was) Later("OnDisconnectedFromPhoton");

@@ -6,7 +6,7 @@ using UnityEngine;
 public static class PhotonNetwork
 {
     public static bool connected { get { return PhotonClient.connected; } }
-    public static bool inRoom { get { return PhotonClient.room != null; } }
+    public static bool inRoom { get { return PhotonClient.room != null && !PhotonClient.leaving; } }
     public static Room room { get { return PhotonClient.room; } }
     public static TypedLobby lobby { get { return PhotonClient.lobby; } }
     public static PhotonPlayer player { get { return PhotonClient.player; } }
@@ -60,6 +60,7 @@ public static class PhotonNetwork
     public static bool LeaveRoom()
     {
         if (!inRoom) { Debug.LogWarning("Not sending leave operation. State is not 'Joined'."); return false; }
+        PhotonClient.leaving = true;
         return PhotonClient.Send("LeaveRoom");
     }
 
