@@ -67,7 +67,6 @@ public static class TitleScene
 		GameObject go = Panel(root, "TitlePanel", true);
 		title = go.AddComponent<PanelEnter>();
 		title.particles = new ParticleSystem[0];
-		Label(go, "TitleLogo", "RUSH HOUR ASSAULT");
 		Buttons(go, "SINGLE PLAYER", "MULTIPLAYER", "GARAGE", "SHOP", "MISSIONS", "LEADERBOARD", "INBOX", "SETTINGS");
 		Sprite(go, "NewMessageIcon").gameObject.SetActive(false);
 		Find<TitleScreenHelper>().title = go.GetComponent<UIPanel>();

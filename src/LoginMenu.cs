@@ -11,7 +11,7 @@ public class LoginMenu : MonoBehaviour {
 	private const string registerAddress = "http://www.zenvatro.example/rushhour/index.php?";
 	private const string loginAddress = "http://www.zenvatro.example/rushhour/login.php?";
 
-	public static string playstoreAddress = "https://play.google.com/store/apps/details?id=com.zenvatro.rushhourassault";
+	public static string playstoreAddress = "http://www.zenvatro.example/";
 
 	public TitleScreenManager titleScreen;
 	public UIInput inputUsername;
