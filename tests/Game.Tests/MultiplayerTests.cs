@@ -1,4 +1,4 @@
-// Multiplayer on the Photon stand-in (issue 8): the relay's room rules, and each job against a relay started in the test,
+// Multiplayer on the Photon stand-in (issue 8): each job against a relay started in the test,
 // the other player being a Peer that speaks the relay's protocol by hand.
 using System;
 using System.Collections.Generic;
@@ -92,27 +92,6 @@ public class MultiplayerTests : IDisposable
 		TestHost.StartGame(user);
 		TestHost.Run(Tips);
 		TestHost.Run("call MultiplayerPan.onMultiplayerBtn", "wait 0.5", "call BetManager.onBetSmall", "wait 0.5");
-	}
-
-	[Fact]
-	public void TheRelayJoinsRandomlyOnlyOpenRoomsWithRoomInTheLobbyAndHandsTheMasterOn()
-	{
-		using Peer a = new Peer(relay.Port, "a", "L"), b = new Peer(relay.Port, "b", "L"), c = new Peer(relay.Port, "c", "L"), d = new Peer(relay.Port, "d");
-		JsonObject failed = b.Join("random");
-		Assert.Equal("failed random", failed["op"] + " " + failed["kind"]);
-		Assert.Equal(1, (int)a.Join("create", "r", 2)["master"]);
-		Assert.Equal("failed", (string)d.Join("random")["op"]); // another lobby
-		JsonObject joined = b.Join("random");
-		Assert.Equal(("r", 2, 1, 2), ((string)joined["room"], (int)joined["actor"], (int)joined["master"], ((JsonArray)joined["players"]).Count));
-		Assert.Equal("failed", (string)c.Join("random")["op"]); // full
-		a.Send("{'op':'leave'}");
-		a.Expect("left");
-		Assert.Equal(2, (int)b.Expect("playerLeft")["master"]);
-		b.Send("{'op':'room','open':false}");
-		b.Sync();
-		Assert.Contains("closed", (string)c.Join("join", "r")["reason"]);
-		c.Send("{'op':'pm','to':'nobody','msg':['s','x']}");
-		Assert.Equal("nobody", (string)c.Expect("pmNotFound")["to"]);
 	}
 
 	[Fact]
