@@ -105,7 +105,7 @@ public static class Program
 	}
 
 	// The screen: the text of every active UILabel that is not faded out (its own or a parent's alpha 0), in the
-	// order of the scene's tree (a grid's rows as it lays them out).
+	// order of the scene's tree, a grid's rows in the order it lays them out (GetChildList).
 	public static List<string> Show()
 	{
 		List<string> lines = new List<string>();
@@ -120,8 +120,9 @@ public static class Program
 		UILabel label = t.GetComponent<UILabel>();
 		if (t.gameObject.activeInHierarchy && label != null && label.enabled && !string.IsNullOrEmpty(label.text) && Visible(t))
 			lines.Add("[" + t.name + "] " + label.text);
-		foreach (Transform child in t)
-			Show(child, lines);
+		UIGrid grid = t.GetComponent<UIGrid>();
+		if (grid != null) foreach (Transform child in grid.GetChildList()) Show(child, lines);
+		else foreach (Transform child in t) Show(child, lines);
 	}
 
 	static bool Visible(Transform t)
