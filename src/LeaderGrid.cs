@@ -331,10 +331,12 @@ public class LeaderGrid : MonoBehaviour {
         string hash = MD5.Md5Sum(escapedUsername + escapedPassword + Queries.getSecretKey());
 
         string post_url = Queries.QAddress + "username=" + escapedUsername +
-            "&password=" + escapedPassword + "&hash=" + hash +
+            "&hash=" + hash +
             "&column=" + column + "&id=" + UserInfo.userid +
             "&querytype=" + qType + "&rankmin=" + minRank + "&range=" + range;
-        WWW hs_post = new WWW(post_url);
+        WWWForm form = new WWWForm();
+        form.AddField("password", UserInfo.password);
+        WWW hs_post = new WWW(post_url, form);
         yield return hs_post;
 
         this.currentEntries = new List<LeaderBoardEntries>();

@@ -77,9 +77,11 @@ public class LoginMenu : MonoBehaviour {
 
 	IEnumerator PostRegister(string name, string pass, string email) {
 		string hash = MD5.Md5Sum(name + pass + Queries.getSecretKey());
-		string post_url = registerAddress + "username=" + WWW.EscapeURL(name) + "&password=" + WWW.EscapeURL(pass) + "&email=" + WWW.EscapeURL(email) + "&hash=" + hash;
+		string post_url = registerAddress + "username=" + WWW.EscapeURL(name) + "&email=" + WWW.EscapeURL(email) + "&hash=" + hash;
+		WWWForm form = new WWWForm();
+		form.AddField("password", pass);
 
-		WWW hs_post = new WWW(post_url);
+		WWW hs_post = new WWW(post_url, form);
 		yield return hs_post;
 
 		if (hs_post.error != null) {
@@ -100,9 +102,11 @@ public class LoginMenu : MonoBehaviour {
 	/// </summary>
 	IEnumerator PostLogin(string name, string pass, bool savedAccount) {
 		string hash = MD5.Md5Sum(name + pass + Queries.getSecretKey());
-		string post_url = loginAddress + "username=" + WWW.EscapeURL(name) + "&password=" + WWW.EscapeURL(pass) + "&hash=" + hash;
+		string post_url = loginAddress + "username=" + WWW.EscapeURL(name) + "&hash=" + hash;
+		WWWForm form = new WWWForm();
+		form.AddField("password", pass);
 
-		WWW hs_post = new WWW(post_url);
+		WWW hs_post = new WWW(post_url, form);
 		yield return hs_post;
 		isBusy = false;
 

@@ -324,14 +324,15 @@ public class MultiplayerFinish : MonoBehaviour {
         string escapedPassword = WWW.EscapeURL(UserInfo.password);
         string hash = MD5.Md5Sum(escapedUsername + escapedPassword + Queries.getSecretKey());
         string post_url = Queries.PAddress + "username=" + escapedUsername
-                                       + "&password=" + escapedPassword
                                        + "&hash=" + hash
                                        + "&carwreck=" + carwreck
                                        + "&meter=" + meter
                                        + "&dailypoint=" + dailypoint
                                        + "&point=" + point
                                        + "&id="+UserInfo.userid;
-        WWW hs_post = new WWW(post_url);
+        WWWForm form = new WWWForm();
+        form.AddField("password", UserInfo.password);
+        WWW hs_post = new WWW(post_url, form);
         yield return hs_post; // Wait until the download is done
         if (hs_post.text.Equals("success"))
         {
@@ -354,14 +355,15 @@ public class MultiplayerFinish : MonoBehaviour {
         string escapedPassword = WWW.EscapeURL(UserInfo.password);
         string hash = MD5.Md5Sum(escapedUsername + escapedPassword + Queries.getSecretKey());
         string post_url = Queries.QAddress + "username=" + escapedUsername
-                                          + "&password=" + escapedPassword
                                           + "&hash=" + hash
                                           + "&column=" + column
                                           + "&id=" + UserInfo.userid
                                           + "&querytype=" + 0
                                           + "&rankmin=" + 0
                                           + "&range=" + 0;
-        WWW hs_post = new WWW(post_url);
+        WWWForm form = new WWWForm();
+        form.AddField("password", UserInfo.password);
+        WWW hs_post = new WWW(post_url, form);
         yield return hs_post; // Wait until the download is done
         string[] content = hs_post.text.Split(',');
         int resultRank = -1;

@@ -16,11 +16,13 @@ public class TestSendRequest : MonoBehaviour {
     IEnumerator PostRegister(string name, string pass, string email){
         string hash = MD5.Md5Sum(name + pass + secretKey);
 
-        string post_url = "http://localhost/rushhour/index.php?" + "username=" + WWW.EscapeURL(name) + "&password=" + WWW.EscapeURL(pass) + "&email="+ WWW.EscapeURL(email) +"&hash="+ hash;
+        string post_url = "http://localhost/rushhour/index.php?" + "username=" + WWW.EscapeURL(name) + "&email="+ WWW.EscapeURL(email) +"&hash="+ hash;
 
         Debug.Log("sending register request for " + name);
 
-        WWW hs_post = new WWW(post_url);
+        WWWForm form = new WWWForm();
+        form.AddField("password", pass);
+        WWW hs_post = new WWW(post_url, form);
         yield return hs_post; // Wait until the download is done
         
         if (hs_post.error != null){
@@ -37,11 +39,13 @@ public class TestSendRequest : MonoBehaviour {
     IEnumerator PostLogin(string name, string pass) {
         string hash = MD5.Md5Sum(name + pass + secretKey);
 
-        string post_url = "http://localhost/rushhour/login.php?" + "username=" + WWW.EscapeURL(name) + "&password=" + WWW.EscapeURL(pass) + "&hash=" + hash;
+        string post_url = "http://localhost/rushhour/login.php?" + "username=" + WWW.EscapeURL(name) + "&hash=" + hash;
 
         Debug.Log("sending login request for " + name);
 
-        WWW hs_post = new WWW(post_url);
+        WWWForm form = new WWWForm();
+        form.AddField("password", pass);
+        WWW hs_post = new WWW(post_url, form);
         yield return hs_post; // Wait until the download is done
 
         if (hs_post.error != null) {

@@ -1,5 +1,6 @@
 // Stand-in for the game's web server: HTTP on 127.0.0.1. The game reaches it through http_proxy, so requests
 // arrive in absolute form ("GET http://host/rushhour/login.php?... HTTP/1.1"); it answers by the script name.
+// A password is read from the POST body (a form) only, never from the address.
 // Accounts, scores and messages are kept in memory while it runs; no hash is checked.
 using System;
 using System.Collections.Generic;
@@ -51,11 +52,16 @@ public class WebServer : LoopbackServer
 			try {
 				NetworkStream stream = client.GetStream();
 				StreamReader reader = new StreamReader(stream, Encoding.ASCII);
-				string requestLine = reader.ReadLine();
-				while (!string.IsNullOrEmpty(reader.ReadLine())) {
+				string requestLine = reader.ReadLine(), header;
+				int length = 0;
+				while (!string.IsNullOrEmpty(header = reader.ReadLine())) {
+					if (header.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+						length = int.Parse(header.Substring(15).Trim());
 				}
+				char[] form = new char[length];
+				reader.ReadBlock(form, 0, length);
 				string[] parts = (requestLine ?? "").Split(' ');
-				string body = parts.Length >= 2 ? Answer(parts[1]) : "bad request";
+				string body = parts.Length >= 2 ? Answer(parts[1], new string(form)) : "bad request";
 				byte[] content = Encoding.UTF8.GetBytes(body);
 				byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: " + content.Length + "\r\nConnection: close\r\n\r\n");
 				stream.Write(head, 0, head.Length);
@@ -65,20 +71,13 @@ public class WebServer : LoopbackServer
 		}
 	}
 
-	// target: "http://host//rushhour/login.php?a=b" or "/rushhour/login.php?a=b"
-	public string Answer(string target)
+	// target: "http://host//rushhour/login.php?a=b" or "/rushhour/login.php?a=b"; form: the POST body, "password=..."
+	public string Answer(string target, string form = "")
 	{
 		int q = target.IndexOf('?');
 		string path = q < 0 ? target : target.Substring(0, q);
-		Dictionary<string, string> args = new Dictionary<string, string>();
-		if (q >= 0) {
-			foreach (string pair in target.Substring(q + 1).Split('&', StringSplitOptions.RemoveEmptyEntries)) {
-				int eq = pair.IndexOf('=');
-				string key = eq < 0 ? pair : pair.Substring(0, eq);
-				string value = eq < 0 ? "" : pair.Substring(eq + 1);
-				args[Unescape(key)] = Unescape(value);
-			}
-		}
+		Dictionary<string, string> args = Fields(q < 0 ? "" : target.Substring(q + 1));
+		args["password"] = Arg(Fields(form), "password");
 		string script = path.Substring(path.LastIndexOf('/') + 1);
 		lock (gate) {
 			switch (script) {
@@ -91,6 +90,18 @@ public class WebServer : LoopbackServer
 			default: return "unknown request " + script;
 			}
 		}
+	}
+
+	static Dictionary<string, string> Fields(string encoded)
+	{
+		Dictionary<string, string> fields = new Dictionary<string, string>();
+		foreach (string pair in encoded.Split('&', StringSplitOptions.RemoveEmptyEntries)) {
+			int eq = pair.IndexOf('=');
+			string key = eq < 0 ? pair : pair.Substring(0, eq);
+			string value = eq < 0 ? "" : pair.Substring(eq + 1);
+			fields[Unescape(key)] = Unescape(value);
+		}
+		return fields;
 	}
 
 	static string Unescape(string s)

@@ -1,5 +1,7 @@
-// Stand-in for UnityEngine.WWW (Unity 4): a real HTTP GET (HttpClient honours http_proxy); a coroutine yielding it resumes when it ends.
+// Stand-in for UnityEngine.WWW (Unity 4): a real HTTP GET, or a POST of a WWWForm (HttpClient honours http_proxy); a coroutine
+// yielding it resumes when it ends.
 using System;
+using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -12,13 +14,14 @@ namespace UnityEngine
         readonly Task task;
         string body = "", failure;
 
-        public WWW(string url) { task = Fetch(url); }
+        public WWW(string url) { task = Fetch(url, null); }
+        public WWW(string url, WWWForm form) { task = Fetch(url, form); }
 
-        async Task Fetch(string url)
+        async Task Fetch(string url, WWWForm form)
         {
             try
             {
-                using (HttpResponseMessage r = await client.GetAsync(url).ConfigureAwait(false))
+                using (HttpResponseMessage r = await (form == null ? client.GetAsync(url) : client.PostAsync(url, new FormUrlEncodedContent(form.fields))).ConfigureAwait(false))
                 {
                     byte[] data = await r.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
                     if (r.IsSuccessStatusCode) body = Encoding.UTF8.GetString(data);
@@ -36,5 +39,12 @@ namespace UnityEngine
 
         // Form-style escaping: Uri.EscapeDataString with spaces as '+'.
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s).Replace("%20", "+"); }
+    }
+
+    // Unity's WWWForm: fields a WWW sends as a POST body (application/x-www-form-urlencoded).
+    public sealed class WWWForm
+    {
+        internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+        public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
     }
 }

@@ -15,8 +15,8 @@ public class MenuTests
 	// A second account on the server, with scores posted as a race would.
 	static void Post(string user, string scores)
 	{
-		TestHost.Web.Answer("/rushhour/index.php?username=" + user + "&password=pw");
-		TestHost.Web.Answer("/rushhour/postScore.php?username=" + user + "&password=pw&" + scores);
+		TestHost.Web.Answer("/rushhour/index.php?username=" + user, "password=pw");
+		TestHost.Web.Answer("/rushhour/postScore.php?username=" + user + "&" + scores, "password=pw");
 	}
 
 	[Fact]
@@ -137,7 +137,7 @@ public class MenuTests
 	public void ASentMessageArrivesInTheRecipientsInboxOnceAndStaysRead()
 	{
 		TestHost.StartGame("msgfrom");
-		TestHost.Web.Answer("/rushhour/index.php?username=msgto&password=pw");
+		TestHost.Web.Answer("/rushhour/index.php?username=msgto", "password=pw");
 		StageMaster.playerMet = new List<string> { "msgto" };
 		TestHost.Run("call PlayerMetGrid.loadGrid", "call PlayerNode.onMsgBtnClick", "input InputMessage see you on the road", "call ReplyPan.onSendBtn");
 		Assert.Contains("[ReplyReceiver] TO: MSGTO\n[ReplyButton] SEND\n[ReplyResult] MESSAGE SENT.", TestHost.Screen());

@@ -72,7 +72,7 @@ public class RaceTests
 		TestHost.Run("wait 6", "wait 2");
 		string results = TestHost.Screen();
 		Assert.Contains("LAPSE RESULT  " + (int)RaceInfo.totalDistanceRan + "M", results);
-		string rank = TestHost.Web.Answer("/rushhour/getRank.php?username=rita&password=pw&column=meter&querytype=-1&meter=" + (int)RaceInfo.totalDistanceRan);
+		string rank = TestHost.Web.Answer("/rushhour/getRank.php?username=rita&column=meter&querytype=-1&meter=" + (int)RaceInfo.totalDistanceRan, "password=pw");
 		Assert.Contains("ONLINE DISTANCE RANK: " + rank.Split(',')[0], results);
 		int bonus = new[] { 16000, 12000, 9000, 6000, 4000 }[Mayham.rank];
 		Assert.Contains("RANK " + "SABCD"[Mayham.rank], results);

@@ -7,7 +7,7 @@ public class StartTests
 	{
 		TestHost.StartGame();
 		Assert.Contains("PLEASE LOG IN OR REGISTER", TestHost.Screen());
-		TestHost.Web.Answer("/rushhour/index.php?username=bob&password=right");
+		TestHost.Web.Answer("/rushhour/index.php?username=bob", "password=right");
 		TestHost.Run("input InputUsername bob", "input InputPassword wrong", "call LoginMenu.onLoginBtn", "wait 1");
 		Assert.Contains("LOGIN FAILED", TestHost.Screen());
 		Assert.Equal("", UserInfo.username);

@@ -54,7 +54,7 @@ public static class TestHost
 		if (!sameServer)
 			Web.Clear();
 		if (user != null) {
-			Web.Answer("/rushhour/index.php?username=" + user + "&password=" + password);
+			Web.Answer("/rushhour/index.php?username=" + user, "password=" + password);
 			UserInfo.username = user;
 			UserInfo.password = password;
 			SaveDataManager.saveUser();
