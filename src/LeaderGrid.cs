@@ -245,7 +245,7 @@ public class LeaderGrid : MonoBehaviour {
             this.toggleBtnTexts[1].SetActive(false);
 
             int cursorPos = -1;
-            for (int i = 0; i < this.currentEntries.Count; i++)
+            for (int i = 0; this.currentEntries != null && i < this.currentEntries.Count; i++)
             {
                 if (this.currentEntries[i].username.Equals(UserInfo.username))
                 {
@@ -326,6 +326,8 @@ public class LeaderGrid : MonoBehaviour {
 
     IEnumerator GetRank(string column,int  qType, int minRank, int range, UILabel outPut=null)
     {
+        // The reply belongs to the tab asked for, whichever tab is showing when it arrives.
+        int tag = currentTag;
         string escapedUsername = WWW.EscapeURL(UserInfo.username);
         string escapedPassword = WWW.EscapeURL(UserInfo.password);
         string hash = MD5.Md5Sum(escapedUsername + escapedPassword + Queries.getSecretKey());
@@ -339,7 +341,7 @@ public class LeaderGrid : MonoBehaviour {
         WWW hs_post = new WWW(post_url, form);
         yield return hs_post;
 
-        this.currentEntries = new List<LeaderBoardEntries>();
+        List<LeaderBoardEntries> entries = new List<LeaderBoardEntries>();
         Debug.Log(hs_post.text);
         string[] content = hs_post.text.Split(new string[] { "..." }, System.StringSplitOptions.RemoveEmptyEntries);
         for (int i=0;i<content.Length;i++)
@@ -351,14 +353,20 @@ public class LeaderGrid : MonoBehaviour {
                 bool result = int.TryParse(nodeDetail[0], out currentRank);
                 if (result)
                 {
-                    currentEntries.Add(new LeaderBoardEntries(nodeDetail[2], nodeDetail[1], nodeDetail[0]));
+                    entries.Add(new LeaderBoardEntries(nodeDetail[2], nodeDetail[1], nodeDetail[0]));
                 }
             }
         }
         
-        this.boardContainer.setBoard(currentTag, queryType, this.currentEntries);
-        loadGrid(currentEntries);
+        // A failed request is not kept, so the board is asked for again.
+        if (hs_post.error == null)
+            this.boardContainer.setBoard(tag, qType, entries);
+        if (tag == currentTag && qType == queryType)
+        {
+            this.currentEntries = entries;
+            loadGrid(entries);
+        }
 
-        Debug.Log(currentEntries.Count);
+        Debug.Log(entries.Count);
     }
 }

@@ -122,6 +122,45 @@ public class MenuTests
 		Assert.Contains("[LeaderName] rankme", TestHost.Screen());
 	}
 
+	// A board belongs to the tab that asked for it: one arriving after the player went back to a kept tab is kept for
+	// its own, and "my rank" pressed before the first board arrives asks for its own.
+	[Fact]
+	public void ABoardArrivingAfterTheTabChangedIsKeptForItsOwnTab()
+	{
+		TestHost.StartGame("switcher");
+		Post("switcher", "carwreck=7&meter=900");
+		TestHost.Run("call LeaderBoardPan.OnEnterFromTitle");
+		LeaderGrid board = TestHost.Find<LeaderGrid>();
+		board.onDistanceTag();
+		board.onCarwreckTag();
+		TestHost.Run("wait 1");
+		Assert.Contains("[LeaderScore] 7", TestHost.Screen());
+		TestHost.Run("call LeaderGrid.onDistanceTag");
+		Assert.Contains("[LeaderScore] 900", TestHost.Screen());
+		board.onOnlineCareerTag();
+		board.onMyRankingBtn();
+		TestHost.Run("wait 1");
+		Assert.Contains("[ShowTop100] SHOW TOP 100", TestHost.Screen());
+		Assert.Contains("[LeaderName] switcher", TestHost.Screen());
+	}
+
+	// A board that could not be fetched (the server down) is asked for again when its tab is pressed again.
+	[Fact]
+	public void ABoardThatFailedIsAskedForAgain()
+	{
+		TestHost.StartGame("offline");
+		Post("offline", "carwreck=5&meter=5");
+		TestHost.Web.Stop();
+		try {
+			TestHost.Run("call LeaderBoardPan.OnEnterFromTitle");
+		} finally {
+			TestHost.Web.Start();
+		}
+		Assert.Equal(0, TestHost.Find<LeaderGrid>().grid.GetChildList().size);
+		TestHost.Run("call LeaderGrid.onDistanceTag", "call LeaderGrid.onCarwreckTag");
+		Assert.Contains("[LeaderName] offline", TestHost.Screen());
+	}
+
 	// A reply that holds no "rank,score,name" entries (the server refuses the account) lists nothing.
 	[Fact]
 	public void ARefusedBoardQueryListsNothing()

@@ -25,7 +25,10 @@ public static class TestHost
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (!f.IsLiteral && !f.IsInitOnly)
 						firstValues.Add(new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null))));
-		Web = new WebServer(0);
+		System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		free.Start();
+		Web = new WebServer(((System.Net.IPEndPoint)free.LocalEndpoint).Port); // a fixed port: a stopped server starts on it again
+		free.Stop();
 		Web.Start();
 		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + Web.Port);
 		Environment.SetEnvironmentVariable("PHOTON_RELAY_PORT", "1"); // no relay: Photon is offline unless a test starts one
