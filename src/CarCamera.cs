@@ -36,7 +36,7 @@ public class CarCamera:MonoBehaviour {
 
 	void Awake ()
 	{
-		lastZpos = transform.position.z;
+		lastZpos = defaultPos.z;
 		audiolistener = GetComponent<AudioListener> ();
 	}
 	float m,s;

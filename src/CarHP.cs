@@ -28,6 +28,7 @@ public class CarHP : MonoBehaviour
 	{
 		maxHP = CarInfo.maxHP;
 		currentHp = maxHP;
+		isDeadAlready = false;
 	}
 
 	public void restoreHp (float amount)

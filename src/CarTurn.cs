@@ -54,7 +54,7 @@ public class CarTurn : MonoBehaviour
 				// below -50.
 				if (npcRelativeZpos > 200) {
 					GetComponent<PoliceCarV2> ().cleanUp ();
-				} else if (police.isWrecked ()) {
+				} else if (police.isWrecked () || transform.position.y < -50) {
 					GetComponent<PoliceCarV2> ().cleanUp ();
 				}
 			} else if (transform.position.y < -50) {

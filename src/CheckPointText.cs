@@ -22,9 +22,9 @@ public class CheckPointText : MonoBehaviour
 		{
 			var num = (int)(_time / 60f);
 			var num2 = (int)(_time % 60f);
-			// Hundredths come from the fractional part; 75.34 gives minutes 1, seconds 15,
-			// hundredths 34, shown "+1:15:34".
-			var num3 = (int)((_time - (int)_time) * 100f);
+			// Hundredths are the last two digits of the time in hundredths; 75.34 gives minutes 1,
+			// seconds 15, hundredths 34, shown "+1:15:34".
+			var num3 = (int)(_time * 100f) % 100;
 			var text = (num3 >= 10) ? (string.Empty + num3) : ("0" + num3);
 			var text2 = string.Empty + num;
 			var text3 = (num2 >= 10) ? (string.Empty + num2) : ("0" + num2);

@@ -16,8 +16,7 @@ public class HeatDisplay : MonoBehaviour {
 
 	void Start () {
 		current = this;
-		// The saved heat is shown first, then setHeatLevel replaces it with baseHeat and clears
-		// the EXP.
+		// The saved heat and EXP carry on; a multiplayer race starts from baseHeat with no EXP.
 		heatLv = CarInfo.BaseStates [CarInfo.selectedCar].currentHeat;
 		heatEXP = CarInfo.BaseStates [CarInfo.selectedCar].heatEXP;
 		updateHeat ();
@@ -25,7 +24,7 @@ public class HeatDisplay : MonoBehaviour {
 			heatLv = CarInfo.BaseStates [CarInfo.selectedCar].baseHeat;
 			heatEXP = 0;
 		}
-		setHeatLevel (CarInfo.BaseStates [CarInfo.selectedCar].baseHeat);
+		updateHeat ();
 	}
 
 	void FixedUpdate(){

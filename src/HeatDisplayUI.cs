@@ -52,6 +52,7 @@ public class HeatDisplayUI : MonoBehaviour {
 			CarInfo.BaseStates[CarInfo.currentCar].currentHeat=heatLv;
 			SaveDataManager.saveCarStats(CarInfo.BaseStates[CarInfo.currentCar], "car"+CarInfo.currentCar);
 		}
+		CarInfo.BaseStates[CarInfo.currentCar].heatEXP=heatEXP;
 		updateHeat ();
 	}
 

@@ -20,7 +20,7 @@ public class InviteMenu : MonoBehaviour {
 		this.GetComponent<PlayTweenPlayer>().onExit();
 		MultiplayerPan.instance.onEnterCarSelectInvite();
         RoomOptions ro = new RoomOptions() { maxPlayers = 4, isOpen = true, isVisible = false };
-		PhotonNetwork.JoinOrCreateRoom(roomNumber+"", ro, PhotonNetwork.lobby);
+		PhotonNetwork.JoinOrCreateRoom(PhotonNetwork.playerName + roomNumber, ro, PhotonNetwork.lobby);
 	}
 
     private System.Collections.Generic.List<string> playerNotFound;

@@ -31,7 +31,7 @@ public class LinearCurve
             return 0;
 
         int leftKey = 0;
-        int rightKey = this.list_key.size;
+        int rightKey = this.list_key.size - 1;
         for (int i = 0; i < this.list_key.size; i++)
         {
             if (this.list_key[i].x < x)
@@ -45,6 +45,9 @@ public class LinearCurve
 
         CurveKey left = list_key[leftKey];
         CurveKey right = list_key[rightKey];
+        // Before the first key or past the last one the curve holds that key's value.
+        if (leftKey == rightKey)
+            return left.y;
 
         float M = (right.y - left.y) / (right.x - left.x);
         float C = left.y - M * left.x;

@@ -195,6 +195,7 @@ public class LoadingScreen : MonoBehaviour
             if (!PhotonNetwork.connected)
             {
                 TutorialManager.instance.onErrorMessage("unable to connect to server, please try again later.");
+                yield break;
             }
         }
 

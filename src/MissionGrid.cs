@@ -127,9 +127,8 @@ public class MissionGrid : MonoBehaviour {
 	// and delegate grid loading  
 	public void Start () {
 		
-        // Only the day of the year is compared, so the same date one year later does not count as
-        // a new day.
-        int currentDayOfYear = System.DateTime.Today.DayOfYear;
+        // The year and the day of the year are compared, so the same date one year later is a new day.
+        int currentDayOfYear = System.DateTime.Today.Year * 1000 + System.DateTime.Today.DayOfYear;
     
         if (SaveDataManager.getSavedDateOfYear() != currentDayOfYear)
         {
@@ -207,8 +206,8 @@ public class MissionGrid : MonoBehaviour {
 		hasMainReward = false;
 		initMissionData();
 
-		// Destroy only takes effect at the end of the frame, so old rows still exist while new
-		// ones are added.
+		// Destroy only takes effect at the end of the frame, so old rows are switched off first and
+		// the grid lays out only the new ones.
 		removeGridChildren();
 
 
@@ -649,6 +648,7 @@ public class MissionGrid : MonoBehaviour {
 
             for (int i = 0; i < transformList.size; i++)
             {
+                transformList[i].gameObject.SetActive(false);
                 Destroy(transformList[i].gameObject);
             }
         }

@@ -344,6 +344,7 @@ public class MultiplayerFinish : MonoBehaviour {
         }
         else
         {
+            labelDailyRank.text = "FAILED TO RETRIEVE RANK DATA";
             Debug.Log("FAILED TO POST SCORE, " + hs_post.text);
         }
     }
@@ -368,10 +369,8 @@ public class MultiplayerFinish : MonoBehaviour {
         string[] content = hs_post.text.Split(',');
         int resultRank = -1;
         int resultRecord = -1;
-        if (content.Length == 2)
+        if (content.Length == 2 && int.TryParse(content[0], out resultRank) && int.TryParse(content[1], out resultRecord))
         {
-            resultRank = int.Parse(content[0]);
-            resultRecord = int.Parse(content[1]);
             Debug.Log("rank: " + resultRank + ", record " + resultRecord);
             if (column.Equals("carwreck"))
             {

@@ -59,7 +59,6 @@ public class MultiplayerPan : Photon.MonoBehaviour {
         if (lobbies == null)
         {
             lobbies = new List<TypedLobby>();
-        }
             lobbies.Add(new TypedLobby("betSma",  LobbyType.Default));
         lobbies.Add(new TypedLobby("betNrm", LobbyType.Default));
         lobbies.Add(new TypedLobby("betLg", LobbyType.Default));
@@ -67,6 +66,7 @@ public class MultiplayerPan : Photon.MonoBehaviour {
         lobbies.Add(new TypedLobby("freePvp", LobbyType.Default));
 
         lobbies.Add(new TypedLobby("infiniteVersus", LobbyType.Default)); 
+        }
         
     }
 
@@ -232,6 +232,13 @@ public class MultiplayerPan : Photon.MonoBehaviour {
         PhotonNetwork.player.customProperties[PhotonMain.KeyIsSceneLoaded] = false;
 
         PhotonNetwork.player.SetCustomProperties(PhotonNetwork.player.customProperties);
+    }
+
+    // Start slots go by order of joining: one who joined earlier left, so this player moves up one.
+    void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer)
+    {
+        if (otherPlayer.ID < PhotonNetwork.player.ID)
+            PhotonMain.mPlayerId--;
     }
 
     void OnLeftRoom()

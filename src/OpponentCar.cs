@@ -229,7 +229,7 @@ public class OpponentCar : MonoBehaviour
 			if(deltaLogCount>=3)
 			{
 				resultBuffer = deltaLogSum/deltaLogCount;
-				startTime = lastLoggedTime - resultBuffer;
+				startTime = _logTime - resultBuffer;
 				flg_updateBuffer = true;
 				deltaLogSum = 0;
 				deltaLogCount = 0;

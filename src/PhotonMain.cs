@@ -160,7 +160,7 @@ public class PhotonMain : Photon.MonoBehaviour
         }
         else {
             int random = UnityEngine.Random.Range(-100, 1000);
-            InfinityOnlineManager.currentRoomPos = (float)PhotonNetwork.room.customProperties["roomPos"] + random;
+            InfinityOnlineManager.currentRoomPos = (float)(PhotonNetwork.room.customProperties["roomPos"] ?? 0f) + random;
 
             if (!StageMaster.current.isMultiplayer) {
                 StageMaster.current.resetWorld(InfinityOnlineManager.currentRoomPos);

@@ -134,6 +134,7 @@ public class PlayerCar : MonoBehaviour {
 
 	public Nitrogen_scr mNitro;
 	private bool isTurbo = false;
+	private int turboTimers;
 	private bool isTailgating = false;
 
 
@@ -786,15 +787,17 @@ public class PlayerCar : MonoBehaviour {
 
 		isTurbo = true;
 
-		// Turbo lasts 7 seconds. A second use before it runs out starts another timer, and the
-		// first timer still turns turbo off early.
+		// Turbo lasts 7 seconds from the last use: each use starts a timer, and only the last one
+		// to end turns turbo off.
+		turboTimers++;
 		StartCoroutine(deativateTurboInSec(7));
 
 	}
 
 	public IEnumerator deativateTurboInSec(float time){
 		yield return new WaitForSeconds(time);
-		isTurbo = false;
+		if(--turboTimers == 0)
+			isTurbo = false;
 	}
 
 	public ParticleController getFXController(){

@@ -88,14 +88,14 @@ public class PlayerRayCaster : MonoBehaviour {
 		RaycastHit hitResult;
 		if (Physics.Raycast (originBack.position, Vector3.forward, out hitResult, 1.5f + deltaDis, 11)) {
 			if (hitResult.collider.tag.Equals(TagSpike)) {
-				if (PlayerCar.instance.isChargeBoosted() == false || PlayerCar.instance.isInvinceable() == false) {
+				if (PlayerCar.instance.isChargeBoosted() == false && PlayerCar.instance.isInvinceable() == false) {
 					PlayerCar.instance.onSpikes ();
 				}
 				hitResult.collider.gameObject.SendMessage("Destroy");
 				
 			} else if (hitResult.collider.tag.Equals(TagMine)) {
 				hitResult.collider.GetComponent<Mine>().Destroy();
-				if(PlayerCar.instance.isInvinceable() == false || PlayerCar.instance.isChargeBoosted() == false){
+				if(PlayerCar.instance.isInvinceable() == false && PlayerCar.instance.isChargeBoosted() == false){
 					PlayerCar.instance.onLandmine ();
 				}
 			} else if (hitResult.collider.tag.Equals(TagCar)) {

@@ -155,6 +155,7 @@ public class PlayerTurn:MonoBehaviour {
 						totalTimeCount = 1.7f;
 						dir=-1;
 						currentCurve=turnCurve_1;
+						timeCount=	findXOnAnimationCurve(Mathf.Abs(currentPos-transform.position.x)*0.333f,currentCurve);
 						isTurning=true;
 					}
 				} else {//back

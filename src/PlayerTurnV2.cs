@@ -191,6 +191,7 @@ public class PlayerTurnV2 : MonoBehaviour
 		}
 		else if (PlayerCar.instance.transform.position.x < -6.5f || PlayerCar.instance.transform.position.x > 6.5f) {
 			resetTurn(PlayerCar.instance.transform.position.x < 0f ? -6 : 6);
+			return endX;
 		}
 
 

@@ -138,10 +138,10 @@ public static class SaveDataManager
 
 	public static void saveDateOfYear()
 	{
-		ES2.Save(DateTime.Today.DayOfYear, KEY_DATEOFYEAR);
+		ES2.Save(DateTime.Today.Year * 1000 + DateTime.Today.DayOfYear, KEY_DATEOFYEAR);
 	}
 
-	// 0 when never saved (a day of year is 1-366).
+	// year * 1000 + day of year; 0 when never saved.
 	public static int getSavedDateOfYear()
 	{
 		return load(KEY_DATEOFYEAR, 0);

@@ -145,6 +145,7 @@ public class SinglePlayerFinish : MonoBehaviour {
 				StartCoroutine(GetRank(querryColumn));
 			}
 		}else{
+			labelDailyRank.text = "FAILED TO RETRIEVE RANK DATA";
 			UnityEngine.Debug.Log("FAILED TO POST SCORE, " + hs_post.text);
 		}
 	}
@@ -170,9 +171,7 @@ public class SinglePlayerFinish : MonoBehaviour {
 		int resultRank = -1;
 		int resultRecord = -1;
 		content = hs_post.text.Split(',');
-		if(content.Length == 2){
-			resultRank = int.Parse(content[0]);
-			resultRecord = int.Parse(content[1]);
+		if(content.Length == 2 && int.TryParse(content[0], out resultRank) && int.TryParse(content[1], out resultRecord)){
 			if(column.Equals("carwreck")){
 				onlineRankText = "ONLINE MAYHAM RANK: " + resultRank;
 			}else if(column.Equals("meter")){

@@ -33,7 +33,7 @@ public class TempPlayer : MonoBehaviour {
         mShellTran = transform.parent;
     }
 	 
-    void FixedUpdate() {
+    void Update() {
 
 
         if (Input.GetKeyDown(KeyCode.C)) {
@@ -91,7 +91,7 @@ public class TempPlayer : MonoBehaviour {
 
         float boosterMod = 1f;
         if (flg_sideScraping && !mNitro.isSpeedBoost()) {
-            currentSpeed -= Time.deltaTime * 4f;
+            currentSpeed = Mathf.Max(0f, currentSpeed - Time.deltaTime * 4f);
         }
         else {
             if (currentSpeed < topSpeed) {
@@ -129,14 +129,14 @@ public class TempPlayer : MonoBehaviour {
 
 
         if (direction == -1) {
-            if (transform.position.x > -5f) {
+            if (destination > -5f) {
                 isTurning = true;
                 destination -= 3;
                 anim.SetTrigger("triggerLeft");
             }
         }
         else {
-            if (transform.position.x < 5f) {
+            if (destination < 5f) {
                 isTurning = true;
                 destination += 3;
                 anim.SetTrigger("triggerRight");
@@ -166,7 +166,7 @@ public class TempPlayer : MonoBehaviour {
 
 
     void deductSpeed(float deduction) {
-        currentSpeed -= deduction;
+        currentSpeed = Mathf.Max(0f, currentSpeed - deduction);
         if (currentSpeed < list_gearTopSpeed[0]) {
             jumpToGear(0);
         }

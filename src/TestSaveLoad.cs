@@ -19,7 +19,7 @@ public class TestSaveLoad : MonoBehaviour {
     public void load() {
 
         if (ES2.Exists("myInt")) {
-            Debug.Log(ES2.LoadList<int>("int"));
+            Debug.Log(ES2.LoadList<int>("myInt"));
         }
     }
 }

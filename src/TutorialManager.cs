@@ -199,6 +199,7 @@ public class TutorialManager : MonoBehaviour {
 				listOfCurrentMission = ingameTipList3;
 				tipCooldown = 7f;
 				isOnCooldown = true;
+				displayingIngameTutorial = true;
 
 			}
 			else if(!isInRaceShown4)
@@ -303,6 +304,7 @@ public class TutorialManager : MonoBehaviour {
 		isInRaceShown2 = false;
 		isInRaceShown3 = false;
 		isInRaceShown4 = false;
+		isTuneTipShown = false;
 
 		saveTutorialData();
 	}

@@ -220,6 +220,7 @@ internal static class PhotonClient
                 break;
             case "playerLeft": // its networked objects go with it (PUN's autoCleanUpPlayerObjects)
                 int actor = (int)m["actor"];
+                PhotonPlayer leaver = Sender(actor);
                 others.RemoveAll(p => p.actor == actor);
                 masterActor = (int)m["master"];
                 room.playerCount = others.Count + 1;
@@ -228,6 +229,7 @@ internal static class PhotonClient
                     PhotonView v = g.GetComponent<PhotonView>();
                     if (v != null && v.ownerActor == actor) UnityEngine.Object.Destroy(g);
                 }
+                EngineHost.Broadcast("OnPhotonPlayerDisconnected", leaver);
                 break;
             case "pname": Sender((int)m["actor"]).name = (string)m["name"]; break;
             case "pprops": Merge(Sender((int)m["actor"]).customProperties, PhotonWire.UnpackTable(m["props"])); break;

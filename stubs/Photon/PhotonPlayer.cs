@@ -1,4 +1,4 @@
-// Stand-in for PUN classic's PhotonPlayer: actor number, name and custom properties.
+// Stand-in for PUN classic's PhotonPlayer: actor number (ID), name and custom properties.
 using ExitGames.Client.Photon;
 
 public class PhotonPlayer
@@ -8,6 +8,8 @@ public class PhotonPlayer
     public readonly Hashtable customProperties = new Hashtable();
 
     internal PhotonPlayer(int actor) { this.actor = actor; }
+
+    public int ID { get { return actor; } }
 
     public override string ToString() { return name != "" ? name : "#" + actor; }
 

@@ -61,7 +61,8 @@ public class MenuTests
 		Assert.True(TestHost.Find<MissionGrid>().dailyTag.gameObject.activeSelf);
 	}
 
-	// The saved day of the year decides: the same day keeps the daily counters and claims, another day clears and saves them.
+	// The saved date (year and day of the year) decides: the same day keeps the daily counters and claims, another day
+	// clears and saves them.
 	[Theory]
 	[InlineData(0, "60/200")]
 	[InlineData(1, "0/50")]
@@ -71,13 +72,14 @@ public class MenuTests
 		MissionGrid.list_dailymissionVar[MissionGrid.DailyNpcDestroyed] = 60;
 		MissionGrid.hasDailyRewardTaken[0] = true;
 		SaveDataManager.saveMissions();
-		SaveDataManager.saveInt("KEY_DATEOFYEAR", DateTime.Today.AddDays(-daysAgo).DayOfYear);
+		DateTime saved = DateTime.Today.AddDays(-daysAgo);
+		SaveDataManager.saveInt("KEY_DATEOFYEAR", saved.Year * 1000 + saved.DayOfYear);
 		TestHost.Run(OpenMissions, "wait 1");
 		Assert.Contains("[MissionProgress] " + progress, TestHost.Screen());
 		SaveDataManager.loadMissions();
 		Assert.Equal(daysAgo == 0 ? 60 : 0, MissionGrid.list_dailymissionVar[MissionGrid.DailyNpcDestroyed]);
 		Assert.Equal(daysAgo == 0, MissionGrid.hasDailyRewardTaken[0]);
-		Assert.Equal(DateTime.Today.DayOfYear, SaveDataManager.getSavedDateOfYear());
+		Assert.Equal(DateTime.Today.Year * 1000 + DateTime.Today.DayOfYear, SaveDataManager.getSavedDateOfYear());
 	}
 
 	[Theory]

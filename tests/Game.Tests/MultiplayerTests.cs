@@ -194,6 +194,22 @@ public class MultiplayerTests : IDisposable
 		Until(() => TestHost.Screen().Contains("[ChatText] [ann] hello\n[rex] hi ann"));
 	}
 
+	// Start slots go by order of joining: when an earlier player leaves, the later ones move up, so the next to join
+	// takes a slot of its own.
+	[Fact]
+	public void WhenAnEarlierPlayerLeavesTheLaterOnesMoveUpASlot()
+	{
+		using Peer rex = new Peer(relay.Port, "rex", "betSma"), sam = new Peer(relay.Port, "sam", "betSma");
+		rex.Join("create", "slots");
+		sam.Join("random");
+		AtCarSelect("ann");
+		TestHost.Run(Start, "wait 0.5");
+		Assert.Equal(("slots", 2), (PhotonNetwork.room.name, PhotonMain.mPlayerId));
+		sam.Send("{'op':'leave'}");
+		Until(() => PhotonNetwork.room.playerCount == 2);
+		Assert.Equal(1, PhotonMain.mPlayerId);
+	}
+
 	[Fact]
 	public void AnInvitationByNameBringsThePlayerIntoTheHiddenRoomAndAnUnknownNameIsReported()
 	{
@@ -203,7 +219,7 @@ public class MultiplayerTests : IDisposable
 		Until(() => TestHost.Screen().Contains("nobody IS NOT ONLINE TO RECEIVE THE INVITE"));
 		TestHost.Run("call MultiplayerPan.leaveRoomNoKick", "wait 0.5", "input InputInviteName rex", "call InviteMenu.createRoomForInvite", "wait 0.5");
 		JsonObject pm = rex.Expect("pm");
-		Assert.Equal("ann ['o',[['s','123'],['i',0],['i',10000],['i',0]]]".Replace('\'', '"'), pm["from"] + " " + pm["msg"].ToJsonString());
+		Assert.Equal("ann ['o',[['s','ann123'],['i',0],['i',10000],['i',0]]]".Replace('\'', '"'), pm["from"] + " " + pm["msg"].ToJsonString());
 
 		TestHost.Run("call MultiplayerPan.leaveRoomNoKick", "wait 0.5");
 		rex.Join("create", "456", 5, "false");

@@ -11,5 +11,8 @@ public class OpponentPlaybackTests
 		curve.addKey(new LinearCurve.CurveKey(2f, 4f));
 		Assert.Equal(2f, curve.evaluate(0.5f), 3);
 		Assert.Equal(4f, curve.evaluate(1.5f), 3);
+		// Before the first key and past the last one the car holds that key's place.
+		Assert.Equal(0f, curve.evaluate(-0.1f), 3);
+		Assert.Equal(4f, curve.evaluate(2.5f), 3);
 	}
 }

@@ -82,6 +82,41 @@ public class RaceTests
 		Assert.Equal(60000 + bonus, CarInfo.cpAvailable);
 	}
 
+	// A run starts at the car's saved heat level and EXP.
+	[Fact]
+	public void ARunStartsAtTheCarsSavedHeat()
+	{
+		TestHost.StartGame("hank");
+		CarInfo.BaseStates[0].currentHeat = 3;
+		CarInfo.BaseStates[0].heatEXP = 15;
+		TestHost.Run("call SinglePlayerPane.onSinglePlayerEnter", "call CourseSelectHelper.onEnter", "call CourseSelectHelper.onInfiniteRunBtn", "wait 1");
+		Assert.Contains("[HeatLevel] 3", TestHost.Screen());
+		Assert.Equal(15f / 75, HeatDisplay.current.fill.fillAmount, 3);
+	}
+
+	// The prototype car (the TempPlayer test script): every press of A or D, whichever frame it falls on, moves one
+	// lane, presses in quick succession stop at the outer lane, and a slowdown (C) never drives it backwards.
+	[Fact]
+	public void ThePrototypeCarKeepsToTheLanesAndNeverBacksUp()
+	{
+		TestHost.StartGame();
+		TestHost.Run("add TempPlayer");
+		Transform car = TestHost.Find<TempPlayer>().transform;
+		for (int i = 0; i < 6; i++) {
+			TestHost.Run("key D", "wait 1");
+			Assert.Equal(3f, car.position.x, 2);
+			TestHost.Run("key A", "wait 1.01");
+			Assert.Equal(0f, car.position.x, 2);
+		}
+		TestHost.Run("key A", "key A", "key A", "wait 2");
+		Assert.Equal(-6f, car.position.x, 2);
+		for (int i = 0; i < 8; i++)
+			TestHost.Run("key C");
+		float z = car.position.z;
+		TestHost.Run("wait 0.5");
+		Assert.True(car.position.z >= z);
+	}
+
 	// HP 5.5 x health + 80, nitro 4.25 x nitro + 30, tailgate 2.5 x; each gear's acceleration scales by engine/60 + 1/3.
 	[Theory]
 	[InlineData(10, 10, 4, 40, 135f, 72.5f, 10f, 11.78f)]

@@ -33,6 +33,17 @@ public class SaveAndFormatTests
 		Assert.Equal(45, MissionGrid.hasRewardTaken.Count);
 	}
 
+	// The TestSaveLoad script loads the key it found saved.
+	[Fact]
+	public void TheSaveLoadScriptLoadsTheKeyItChecked()
+	{
+		TestHost.StartGame();
+		ES2.Save(new System.Collections.Generic.List<int> { 4, 5 }, "myInt");
+		TestHost.Run("add TestSaveLoad", "wait 0.1");
+		Assert.DoesNotContain("nothing is saved", TestHost.Log());
+		Assert.Contains("System.Collections.Generic.List`1[System.Int32]", TestHost.Log());
+	}
+
 	[Fact]
 	public void NothingSavedLeavesTheDefaultsAndNullForOptionalState()
 	{
