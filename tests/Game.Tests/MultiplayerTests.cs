@@ -1,4 +1,4 @@
-// Multiplayer on the Photon stand-in (issue 8): each job against a relay started in the test,
+// Multiplayer on the Photon stand-in: each job against a relay started in the test,
 // the other player being a Peer that speaks the relay's protocol by hand.
 using System;
 using System.Collections.Generic;

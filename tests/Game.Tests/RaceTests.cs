@@ -1,4 +1,4 @@
-// The single-player race (issue 4): car select → course → loading → the endless run → results on the title.
+// The single-player race: car select → course → loading → the endless run → results on the title.
 using UnityEngine;
 using Xunit;
 

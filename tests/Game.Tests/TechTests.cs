@@ -1,4 +1,4 @@
-// In-race techs (issue 5): each from its key (KeyMapper defaults: U slot 1, I slot 2, L repair, K charge) or its
+// In-race techs: each from its key (KeyMapper defaults: U slot 1, I slot 2, L repair, K charge) or its
 // button, in the InfiniteRun scene: one taken from the race count and the inventory, the mission counter, the effect.
 using UnityEngine;
 using Xunit;
