@@ -126,35 +126,35 @@ public class InputV3 : MonoBehaviour {
                 playerTurn = PlayerCar.instance.GetComponent<PlayerTurnV2>();
             }
 
-            if (KeyMapper.MappedKeys[0] == key)
+            if (KeyMapper.MappedKeys[KeyMapper.KEY_ARROWLEFT] == key)
             {
                 playerTurn.turnLeft(true);
             }
-            else if (KeyMapper.MappedKeys[1] == key)
+            else if (KeyMapper.MappedKeys[KeyMapper.KEY_ARROWRIGHT] == key)
             {
                 playerTurn.turnRight(true);
             }
-            else if (KeyMapper.MappedKeys[3] == key)
+            else if (KeyMapper.MappedKeys[KeyMapper.KEY_NITRO] == key)
             {
                 nitro.onNitrogenButton();
             }
-            else if (KeyMapper.MappedKeys[4] == key)
+            else if (KeyMapper.MappedKeys[KeyMapper.KEY_REPAIR] == key)
             {
                 repair.onBtnClick();
             }
-            else if (KeyMapper.MappedKeys[2] == key)
+            else if (KeyMapper.MappedKeys[KeyMapper.KEY_CHARGE] == key)
             {
                 chargeWeapon.deployWeapon();
             }
-            else if (KeyMapper.MappedKeys[5] == key)
+            else if (KeyMapper.MappedKeys[KeyMapper.KEY_WEAPON1] == key)
             {
                 tech1.onBtnClick();
             }
-            else if (KeyMapper.MappedKeys[6] == key)
+            else if (KeyMapper.MappedKeys[KeyMapper.KEY_WEAPON2] == key)
             {
                 tech2.onBtnClick();
             }
-            else if (KeyMapper.MappedKeys[7] == key)
+            else if (KeyMapper.MappedKeys[KeyMapper.KEY_WEAPON3] == key)
             {
                 tech3.onBtnClick();
             }

@@ -37,7 +37,7 @@ public class PauseMenuButton : MonoBehaviour {
 		
 		// The time scale is reset before loading, since it carries over into the title screen.
 		Time.timeScale = 1;
-		NaviInfo.nextScreen = 1;	
+		NaviInfo.nextScreen = (int)EnumScreen.SINGLE_MENU;	
 		Application.LoadLevel("TitleScreen");
 	}
 	

@@ -298,13 +298,13 @@ public class PlayerCar : MonoBehaviour {
 			float z = 0 ;
 			// Forward distance this frame is 90% of currentSpeed. The raycaster gets it before the
 			// move is applied.
-			float x = Time.deltaTime * currentSpeed*0.9f ;
+			float forwardStep = Time.deltaTime * currentSpeed*0.9f ;
 
 			// check for obstacle
-			raycaster.checkForObstacle(x);
+			raycaster.checkForObstacle(forwardStep);
 
 			float turnForce = scrTurn.executeTurn(true);
-			z = transform.position.z+x;
+			z = transform.position.z+forwardStep;
 
 			if(isMoving)
 				transform.position = new Vector3( turnForce , 0 , z );
@@ -444,11 +444,11 @@ public class PlayerCar : MonoBehaviour {
 		else speedBoost=1;
 
 		// While invincible the car gains an extra 1 m/s every second on top of gear acceleration.
-		float follow = (isInvinceable())? Time.deltaTime: 0;
+		float invincibleBoost = (isInvinceable())? Time.deltaTime: 0;
 
 		if(isTurbo)
-			currentSpeed += Time.deltaTime * turboSpeed + chargeBoost * Time.deltaTime + follow;
-		else currentSpeed += Time.deltaTime *CarInfo.gearList[gear].acceKM*speedBoost * followBoost + chargeBoost * Time.deltaTime + follow ;
+			currentSpeed += Time.deltaTime * turboSpeed + chargeBoost * Time.deltaTime + invincibleBoost;
+		else currentSpeed += Time.deltaTime *CarInfo.gearList[gear].acceKM*speedBoost * followBoost + chargeBoost * Time.deltaTime + invincibleBoost ;
 
 		// Gear rises by at most one per frame and is never clamped here; the last gear's maxKM of
 		// 500 keeps the index inside gearList as long as speed stays below it.
@@ -782,8 +782,8 @@ public class PlayerCar : MonoBehaviour {
 
 	public void onTurboButtonClick()
 	{
-		// Counter at mission-variable index 32 goes up for every turbo use.
-		MissionGrid.list_missionVar[32]++;
+		// The turbo mission counter goes up for every turbo use.
+		MissionGrid.list_missionVar[MissionGrid.TurboUsed]++;
 
 		isTurbo = true;
 

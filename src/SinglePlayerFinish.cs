@@ -28,7 +28,7 @@ public class SinglePlayerFinish : MonoBehaviour {
 	public int getRankReward(){
 		float carBonusModifier = (CarInfo.selectedCar == 7 ? 1.25f : 1f); 
 		float rankBonus = 0;
-		if(NaviInfo.nextScreen == 4){
+		if(NaviInfo.nextScreen == (int)EnumScreen.SINGLE){
 			switch(RaceInfo.CourseSelected){
 				case 0:
 			    	switch(Mayham.rank){

@@ -40,8 +40,8 @@ public class SinglePlayerPane : MonoBehaviour {
 	}
 	
 	public void updateStats(){
-		if(MissionGrid.list_missionVar != null && MissionGrid.list_missionVar[1] < CarInfo.cpAvailable){
-			MissionGrid.list_missionVar[1] = CarInfo.cpAvailable;
+		if(MissionGrid.list_missionVar != null && MissionGrid.list_missionVar[MissionGrid.CpAccumulated] < CarInfo.cpAvailable){
+			MissionGrid.list_missionVar[MissionGrid.CpAccumulated] = CarInfo.cpAvailable;
 			SaveDataManager.saveMissions();
 		}
 		if(missionGrid != null){
@@ -58,10 +58,10 @@ public class SinglePlayerPane : MonoBehaviour {
 			}
 		}
 		
-		fillSpeed.width = (int) (CarInfo.BaseStates[CarInfo.selectedCar].tailgateAccel * 5);
-		fillEngine.width = (int) (CarInfo.BaseStates[CarInfo.selectedCar].engine * 5);
-		fillHealth.width = (int) (CarInfo.BaseStates[CarInfo.selectedCar].health * 5);
-		fillNitro.width = (int) (CarInfo.BaseStates[CarInfo.selectedCar].nitro * 5);
+		fillSpeed.width = CarInfo.BaseStates[CarInfo.selectedCar].tailgateAccel * 5;
+		fillEngine.width = CarInfo.BaseStates[CarInfo.selectedCar].engine * 5;
+		fillHealth.width = CarInfo.BaseStates[CarInfo.selectedCar].health * 5;
+		fillNitro.width = CarInfo.BaseStates[CarInfo.selectedCar].nitro * 5;
 	
 		if(CarInfo.selectedCar == 12){
 			bgNitro.width = 225;

@@ -152,10 +152,10 @@ public class StageMaster : MonoBehaviour {
             // finish line at z 8000 instead of endless segments.
             setGameRules(4);
             damageMultiplier = 1;
-            int CP = 8000;
+            int finishLineZ = 8000;
             ItemManager.placeSingleItemInRange();
-            checkerMark.position = new Vector3(0, checkerMark.position.y, CP);
-            RaceInfo.currentCourseLength = CP;
+            checkerMark.position = new Vector3(0, checkerMark.position.y, finishLineZ);
+            RaceInfo.currentCourseLength = finishLineZ;
             RaceInfo.flg_raceFinished = false;
         } else {
             setGameRules(RaceInfo.CourseSelected);
@@ -259,7 +259,7 @@ public class StageMaster : MonoBehaviour {
                             break;
                     }
                     
-                    StartCoroutine(loadScoreBoardInSec(5.0f,7));
+                    StartCoroutine(loadScoreBoardInSec(5.0f,(int)EnumScreen.MULTIPLAYER_RESULT));
                 }
 
                 
@@ -372,7 +372,7 @@ public class StageMaster : MonoBehaviour {
         if (isMultiplayer||photonMain.gameObject.activeSelf) {
             RaceInfo.flg_raceFinished = true;
             HeatDisplay.current.saveHeatLv();
-            NaviInfo.nextScreen = 8;
+            NaviInfo.nextScreen = (int)EnumScreen.DISCONNECTED;
             cleanUp();
             Application.LoadLevel("TitleScreen");
         }
@@ -398,19 +398,19 @@ public class StageMaster : MonoBehaviour {
                 int rank=PhotonMain.instance.getMyRankingAndPrize();
                 // A wrecked player is ranked from the bottom and gets a longer wait of 10 seconds
                 // than a finisher.
-                StartCoroutine(loadScoreBoardInSec(10.0f,7));
+                StartCoroutine(loadScoreBoardInSec(10.0f,(int)EnumScreen.MULTIPLAYER_RESULT));
             } else {
                 if (photonMain.activeSelf) {
                     PhotonMain.instance.photonView.RPC("broadcastWreck", PhotonTargets.Others, PhotonNetwork.player.name);
                 }
-                StartCoroutine(loadScoreBoardInSec(5.0f,4));
+                StartCoroutine(loadScoreBoardInSec(5.0f,(int)EnumScreen.SINGLE));
             }
         }
     }
 
     public void onInfinteRunTimeOut() {
         onRaceFinished("TIME UP!");
-        StartCoroutine(loadScoreBoardInSec(5.0f,4));
+        StartCoroutine(loadScoreBoardInSec(5.0f,(int)EnumScreen.SINGLE));
     }
 
     /// <summary>
@@ -429,7 +429,7 @@ public class StageMaster : MonoBehaviour {
             //win the game
             int rank=PhotonMain.instance.getMyRankingAndPrize();
             onRaceFinished("FINISHED!");
-            StartCoroutine(loadScoreBoardInSec(5.0f,7));
+            StartCoroutine(loadScoreBoardInSec(5.0f,(int)EnumScreen.MULTIPLAYER_RESULT));
         }
 
     }
@@ -464,13 +464,13 @@ public class StageMaster : MonoBehaviour {
     private void updateMissionVar(){
         Debug.Log("update mission var called");
         if(isMultiplayer){
-            MissionGrid.list_dailymissionVar[0]+=opponentDestroyCount;
+            MissionGrid.list_dailymissionVar[MissionGrid.DailyOpponentDestroyed]+=opponentDestroyCount;
             MissionGrid.list_dailymissionVar[MissionGrid.DailyMultiplayerPlayed]++;
             MissionGrid.list_missionVar[MissionGrid.MulPlayerOpponentCarDestroyed]+=opponentDestroyCount;
-            // Daily slots 9 and 10, 12, and mission slot 36 keep the best value seen. The other
-            // slots add up across races.
-            if(MissionGrid.list_dailymissionVar[9]<nukeDodged){MissionGrid.list_dailymissionVar[9]=nukeDodged;}
-            if(MissionGrid.list_dailymissionVar[10]<nukeDodged){MissionGrid.list_dailymissionVar[10]=nukeDodged;}
+            // The nuke-dodge and winning-streak slots keep the best value seen. The other slots
+            // add up across races.
+            if(MissionGrid.list_dailymissionVar[MissionGrid.DailyNukeDodge]<nukeDodged){MissionGrid.list_dailymissionVar[MissionGrid.DailyNukeDodge]=nukeDodged;}
+            if(MissionGrid.list_dailymissionVar[MissionGrid.DailyNukeDodge_InOneRace]<nukeDodged){MissionGrid.list_dailymissionVar[MissionGrid.DailyNukeDodge_InOneRace]=nukeDodged;}
             //winning streak checkk
             if(PhotonMain.ranking[0].Equals(PhotonNetwork.player.name)){
                 CarInfo.mulWinningStreak++;
@@ -478,10 +478,10 @@ public class StageMaster : MonoBehaviour {
                 CarInfo.mulWinningStreak=0;
             }
             //check daily variable
-            if(MissionGrid.list_dailymissionVar[12]<CarInfo.mulWinningStreak){MissionGrid.list_dailymissionVar[12]=CarInfo.mulWinningStreak;}
+            if(MissionGrid.list_dailymissionVar[MissionGrid.DailyWinningStreak]<CarInfo.mulWinningStreak){MissionGrid.list_dailymissionVar[MissionGrid.DailyWinningStreak]=CarInfo.mulWinningStreak;}
             //update normal mission 2
-            MissionGrid.list_missionVar[35]++;
-            if(MissionGrid.list_missionVar[36]<CarInfo.mulWinningStreak){MissionGrid.list_missionVar[36]=CarInfo.mulWinningStreak;}
+            MissionGrid.list_missionVar[MissionGrid.MulPlayerRaceCompleted]++;
+            if(MissionGrid.list_missionVar[MissionGrid.MulPlayerWinningStreakAchieved]<CarInfo.mulWinningStreak){MissionGrid.list_missionVar[MissionGrid.MulPlayerWinningStreakAchieved]=CarInfo.mulWinningStreak;}
         }else{
             int rank=5;
             float rt=RaceInfo.raceTime;
@@ -503,22 +503,22 @@ public class StageMaster : MonoBehaviour {
             //set current mayham to the same number
             Mayham.rank=rank;
             //check daily ranking
-            if(MissionGrid.list_dailymissionVar[4]<mode0Rank){MissionGrid.list_dailymissionVar[4]=(int)mode0Rank;}
-            if(MissionGrid.list_dailymissionVar[5]<mode1Rank){MissionGrid.list_dailymissionVar[5]=(int)mode1Rank;}
-            if(MissionGrid.list_dailymissionVar[6]<mode2Rank){MissionGrid.list_dailymissionVar[6]=(int)mode2Rank;}
+            if(MissionGrid.list_dailymissionVar[MissionGrid.Daily4kRank]<mode0Rank){MissionGrid.list_dailymissionVar[MissionGrid.Daily4kRank]=mode0Rank;}
+            if(MissionGrid.list_dailymissionVar[MissionGrid.Daily6kRank]<mode1Rank){MissionGrid.list_dailymissionVar[MissionGrid.Daily6kRank]=mode1Rank;}
+            if(MissionGrid.list_dailymissionVar[MissionGrid.DailyNkRank]<mode2Rank){MissionGrid.list_dailymissionVar[MissionGrid.DailyNkRank]=mode2Rank;}
         }
-        MissionGrid.list_missionVar[0]++;
-        MissionGrid.list_dailymissionVar[1]+=carDestroyCount;
-        MissionGrid.list_missionVar[5]+=carDestroyCount;
-        MissionGrid.list_missionVar[11]+=policeDestroyCount;
-        MissionGrid.list_missionVar[38]+=heliDestroyCount;
-        // Slots 2 and 3 are overwritten every race, not kept as the best value.
-        MissionGrid.list_dailymissionVar[2]=(comboAchieved>=1?1:0);
-        MissionGrid.list_dailymissionVar[3]=(comboAchieved>=2?1:0);
+        MissionGrid.list_missionVar[MissionGrid.RaceCompleted]++;
+        MissionGrid.list_dailymissionVar[MissionGrid.DailyNpcDestroyed]+=carDestroyCount;
+        MissionGrid.list_missionVar[MissionGrid.CarDestroyed]+=carDestroyCount;
+        MissionGrid.list_missionVar[MissionGrid.CopCarDestroyed]+=policeDestroyCount;
+        MissionGrid.list_missionVar[MissionGrid.HeliDestroyCount]+=heliDestroyCount;
+        // The daily combo slots are overwritten every race, not kept as the best value.
+        MissionGrid.list_dailymissionVar[MissionGrid.DailyComboA]=(comboAchieved>=1?1:0);
+        MissionGrid.list_dailymissionVar[MissionGrid.DailyComboS]=(comboAchieved>=2?1:0);
         // Top speed is stored times 100 as an int, so 1.234 becomes 123.
-        if(MissionGrid.list_dailymissionVar[7]< CarInfo.maxSpeedAchieved*100){MissionGrid.list_dailymissionVar[7]=(int)(CarInfo.maxSpeedAchieved*100);}
-        if(MissionGrid.list_missionVar[24] < CarInfo.maxSpeedAchieved*100){MissionGrid.list_missionVar[24] =(int)(CarInfo.maxSpeedAchieved*100);}
-        if(MissionGrid.list_dailymissionVar[8]< CarInfo.maxCarwreckWithOneRocket){MissionGrid.list_dailymissionVar[8]= CarInfo.maxCarwreckWithOneRocket;}
+        if(MissionGrid.list_dailymissionVar[MissionGrid.DailySpeedReached]< CarInfo.maxSpeedAchieved*100){MissionGrid.list_dailymissionVar[MissionGrid.DailySpeedReached]=(int)(CarInfo.maxSpeedAchieved*100);}
+        if(MissionGrid.list_missionVar[MissionGrid.ReachSpeed] < CarInfo.maxSpeedAchieved*100){MissionGrid.list_missionVar[MissionGrid.ReachSpeed] =(int)(CarInfo.maxSpeedAchieved*100);}
+        if(MissionGrid.list_dailymissionVar[MissionGrid.DailyRocketKilled]< CarInfo.maxCarwreckWithOneRocket){MissionGrid.list_dailymissionVar[MissionGrid.DailyRocketKilled]= CarInfo.maxCarwreckWithOneRocket;}
         SaveDataManager.saveMissions();
         SaveDataManager.saveCP();
         //save it to save data manager after change the value
@@ -528,12 +528,12 @@ public class StageMaster : MonoBehaviour {
 
 
         //race complete count
-        Debug.Log("race complete "+ MissionGrid.list_missionVar[0]);
-        Debug.Log("car destroy count " + MissionGrid.list_missionVar[5]);
-        Debug.Log("car destroy count daily " + MissionGrid.list_dailymissionVar[1]);
-        Debug.Log("police destroy count "+MissionGrid.list_missionVar[11]);
-        Debug.Log("rheli destroy count "+MissionGrid.list_missionVar[38]);
-        Debug.Log("rocket kill "+MissionGrid.list_dailymissionVar[8]);
+        Debug.Log("race complete "+ MissionGrid.list_missionVar[MissionGrid.RaceCompleted]);
+        Debug.Log("car destroy count " + MissionGrid.list_missionVar[MissionGrid.CarDestroyed]);
+        Debug.Log("car destroy count daily " + MissionGrid.list_dailymissionVar[MissionGrid.DailyNpcDestroyed]);
+        Debug.Log("police destroy count "+MissionGrid.list_missionVar[MissionGrid.CopCarDestroyed]);
+        Debug.Log("rheli destroy count "+MissionGrid.list_missionVar[MissionGrid.HeliDestroyCount]);
+        Debug.Log("rocket kill "+MissionGrid.list_dailymissionVar[MissionGrid.DailyRocketKilled]);
     }
 	void OnApplicationFocus(bool isFocused) {
             // On mobile, leaving the app while in a room disconnects the player, and in

@@ -54,7 +54,7 @@ public class TechButton : MonoBehaviour {
                 return;
             }
 
-            MissionGrid.list_missionVar[30]++;
+            MissionGrid.list_missionVar[MissionGrid.RepairUsed]++;
             RaceInfo.techCountInRace[mTechIndex]--;
             RaceInfo.techInventory[mTechIndex]--;
             updateFillBar(RaceInfo.techCountInRace[mTechIndex]);
@@ -68,7 +68,7 @@ public class TechButton : MonoBehaviour {
                 return;
             }
 
-            MissionGrid.list_missionVar[31]++;
+            MissionGrid.list_missionVar[MissionGrid.ShockwaveUsed]++;
             RaceInfo.techCountInRace[mTechIndex]--;
             RaceInfo.techInventory[mTechIndex]--;
             updateFillBar(RaceInfo.techCountInRace[mTechIndex]);
@@ -101,7 +101,7 @@ public class TechButton : MonoBehaviour {
                 return;
             }
 
-            MissionGrid.list_missionVar[26]++;
+            MissionGrid.list_missionVar[MissionGrid.RocketUsed]++;
             RaceInfo.techCountInRace[mTechIndex]--;
             RaceInfo.techInventory[mTechIndex]--;
             updateFillBar(RaceInfo.techCountInRace[mTechIndex]);
@@ -126,7 +126,7 @@ public class TechButton : MonoBehaviour {
                 return;
             }
 
-            MissionGrid.list_missionVar[27]++;
+            MissionGrid.list_missionVar[MissionGrid.ShieldUsed]++;
             RaceInfo.techCountInRace[mTechIndex]--;
             RaceInfo.techInventory[mTechIndex]--;
             updateFillBar(RaceInfo.techCountInRace[mTechIndex]);
@@ -137,13 +137,12 @@ public class TechButton : MonoBehaviour {
     }
 
     public void onBtnMainGun() {
-        int c = RaceInfo.techCountInRace[mTechIndex];
-        if (c > 0) {
+        if (RaceInfo.techCountInRace[mTechIndex] > 0) {
             if (PlayerCar.instance.isWrecked) {
                 return;
             }
 
-            MissionGrid.list_missionVar[29]++;
+            MissionGrid.list_missionVar[MissionGrid.MaingunUsed]++;
             RaceInfo.techCountInRace[mTechIndex]--;
             RaceInfo.techInventory[mTechIndex]--;
             updateFillBar(RaceInfo.techCountInRace[mTechIndex]);
@@ -159,7 +158,7 @@ public class TechButton : MonoBehaviour {
                 return;
             }
 
-            MissionGrid.list_missionVar[28]++;
+            MissionGrid.list_missionVar[MissionGrid.BackgunUsed]++;
             RaceInfo.techCountInRace[mTechIndex]--;
             RaceInfo.techInventory[mTechIndex]--;
             updateFillBar(RaceInfo.techCountInRace[mTechIndex]);

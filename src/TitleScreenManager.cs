@@ -78,13 +78,13 @@ public class TitleScreenManager : MonoBehaviour {
         isFirstLaunch = false;
     }
     void checkForFeebackPrompt() {
-        Debug.Log("game played " + MissionGrid.list_missionVar[0]);
-        if (MissionGrid.list_missionVar[0] >= 30 && !SaveDataManager.loadBool("KEY_PROMPT_FEEBACK50")) {
+        Debug.Log("game played " + MissionGrid.list_missionVar[MissionGrid.RaceCompleted]);
+        if (MissionGrid.list_missionVar[MissionGrid.RaceCompleted] >= 30 && !SaveDataManager.loadBool("KEY_PROMPT_FEEBACK50")) {
             SaveDataManager.saveBool("KEY_PROMPT_FEEBACK50", true);
             inboxGrid.addNewMessage("SYSTEM", "DEAR " + UserInfo.username + ", THANK YOU FOR PARTICIPATING IN RUSH HOUR ASSAULT BETA, HOW WAS YOUR EXPERIENCE WITH THE GAME SO FAR? PLEASE SEND US YOUR THOUGHTS AND ANY BUGS THROUGH THE FEEDBACK BUTTON ON THE TITLE SCREEN. THANK YOU VERY MUCH FOR YOUR TIME!");
         }
 
-        if (MissionGrid.list_missionVar[0] >= 20 && !SaveDataManager.loadBool("KEY_PROMPT_RANKEDMATCH")) {
+        if (MissionGrid.list_missionVar[MissionGrid.RaceCompleted] >= 20 && !SaveDataManager.loadBool("KEY_PROMPT_RANKEDMATCH")) {
             SaveDataManager.saveBool("KEY_PROMPT_RANKEDMATCH", true);
             inboxGrid.addNewMessage("SYSTEM", "DEAR " + UserInfo.username + ", NOW THAT YOU'RE MORE FARMAILAR WITH THE GAME, YOU CAN START VENTURING INTO RANKED MATCHES. WHILE A SMALL ENTRY FEE IS REQUIRED TO ENTER THE TOURNAMENTS, IT'S A GREAT PLACE TO WIN DIAMONDS/CPS IF YOU'RE SKILLED; NOT TO MENTION IT'S A BLAST TO PLAY AS WELL!  THANK YOU AND HAVE FUN RACING.");
         }

@@ -569,8 +569,8 @@ public class TutorialManager : MonoBehaviour {
 		}
 		if(!isGarageTipShown && MissionGrid.list_missionVar != null)
 		{
-			// The garage intro waits until the first mission value is above 3.
-			if(MissionGrid.list_missionVar[0] > 3)
+			// The garage intro waits until more than 3 races are completed.
+			if(MissionGrid.list_missionVar[MissionGrid.RaceCompleted] > 3)
 				showGarageInit();
 		}
 	}

@@ -39,9 +39,9 @@ public class UICarModel : MonoBehaviour {
 		{
 			// The camera moves only when the screen changes or the model is re-shown, not on every
 			// step.
-			if(!carmodel.activeSelf || lastScreen!=1)
+			if(!carmodel.activeSelf || lastScreen!=ModeGarage)
 			{
-				lastScreen = 1;
+				lastScreen = ModeGarage;
 				carmodel.SetActive(true);
 
 				cam.transform.localPosition = camposGarage;
@@ -50,9 +50,9 @@ public class UICarModel : MonoBehaviour {
 		}
 		else if(NaviInfo.isInSinglePlayer && NaviInfo.popUpCount <=0)
 		{
-			if(!carmodel.activeSelf || lastScreen!=0)
+			if(!carmodel.activeSelf || lastScreen!=ModeSingle)
 			{
-				lastScreen = 0;
+				lastScreen = ModeSingle;
 				carmodel.SetActive(true);
 
 				cam.transform.localPosition = camposSingle;
@@ -79,7 +79,7 @@ public class UICarModel : MonoBehaviour {
 	
 	public void onEnterSingle()
 	{
-		lastScreen = 0;
+		lastScreen = ModeSingle;
 		this.gameObject.SetActive(true);
 
 		cam.transform.localPosition = camposSingle;
@@ -90,7 +90,7 @@ public class UICarModel : MonoBehaviour {
 
 	public void onEnterGarage()
 	{
-		lastScreen = 1;
+		lastScreen = ModeGarage;
 		this.gameObject.SetActive(true);
 
 		cam.transform.localPosition = camposGarage;
@@ -101,8 +101,8 @@ public class UICarModel : MonoBehaviour {
 
 	public void onEnterLastScreen()
 	{
-		// Any value other than 0, including the initial -1, opens the garage view.
-		if(lastScreen == 0)
+		// Any value other than ModeSingle, including the initial -1, opens the garage view.
+		if(lastScreen == ModeSingle)
 			onEnterSingle();
 		else 
 			onEnterGarage();
