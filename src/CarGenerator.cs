@@ -149,12 +149,12 @@ public class CarGenerator:MonoBehaviour {
 		}
 	}
 
-	public void generateNpcCar_photon(float _spee , Vector3 _spawnPos)
+	public void generateNpcCar_photon(float _speed , Vector3 _spawnPos)
 	{
 		totalNPC_Car += 1;
 		GameObject tempCar = Instantiate (list_cars [0], _spawnPos, Quaternion.identity) as GameObject;
-		Car car1 = tempCar.GetComponent<Car> ();
-		car1.setSpeed (_spee);
+		Car car = tempCar.GetComponent<Car> ();
+		car.setSpeed (_speed);
 		speedCursor++;
 		if (speedCursor >= npcCarSpeed.Length) {
 			speedCursor = 0;
@@ -243,8 +243,8 @@ public class CarGenerator:MonoBehaviour {
 	public void generateCarAtPos (Vector3 _pos , float _speed)
 	{
 		GameObject tempCar = Instantiate (list_cars [0], _pos, Quaternion.identity) as GameObject;
-		Car car1 = tempCar.GetComponent<Car> ();
-		car1.setSpeed (_speed);
+		Car car = tempCar.GetComponent<Car> ();
+		car.setSpeed (_speed);
 	}
 
 	public void onNPC_Destroyed ()

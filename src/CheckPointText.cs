@@ -20,21 +20,21 @@ public class CheckPointText : MonoBehaviour
 	{
 		if (labelBonus != null)
 		{
-			var num = (int)(_time / 60f);
-			var num2 = (int)(_time % 60f);
+			var minutes = (int)(_time / 60f);
+			var seconds = (int)(_time % 60f);
 			// Hundredths are the last two digits of the time in hundredths; 75.34 gives minutes 1,
 			// seconds 15, hundredths 34, shown "+1:15:34".
-			var num3 = (int)(_time * 100f) % 100;
-			var text = (num3 >= 10) ? (string.Empty + num3) : ("0" + num3);
-			var text2 = string.Empty + num;
-			var text3 = (num2 >= 10) ? (string.Empty + num2) : ("0" + num2);
-			var text4 = "+" + text2 + ":" + text3 + ":" + text;
+			var hundredths = (int)(_time * 100f) % 100;
+			var hundredthsText = (hundredths >= 10) ? (string.Empty + hundredths) : ("0" + hundredths);
+			var minutesText = string.Empty + minutes;
+			var secondsText = (seconds >= 10) ? (string.Empty + seconds) : ("0" + seconds);
+			var bonusText = "+" + minutesText + ":" + secondsText + ":" + hundredthsText;
 			// Under a minute the minutes field is dropped, so 15.34 shows "+15:34".
-			if (num == 0)
+			if (minutes == 0)
 			{
-				text4 = "+" + text3 + ":" + text;
+				bonusText = "+" + secondsText + ":" + hundredthsText;
 			}
-			labelBonus.text = text4;
+			labelBonus.text = bonusText;
 		}
 		alphaBG.delay = 0f;
 		widthBG.delay = 0f;
@@ -70,8 +70,7 @@ public class CheckPointText : MonoBehaviour
 	{
 		// Only a forward play completes into an exit, so the reverse play ending does not loop
 		// back.
-		var flag = playTween.playDirection == AnimationOrTween.Direction.Forward;
-		if (flag)
+		if (playTween.playDirection == AnimationOrTween.Direction.Forward)
 		{
 			onExit();
 		}

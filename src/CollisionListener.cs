@@ -39,8 +39,8 @@ public class CollisionListener : MonoBehaviour
 
 	private void generateSpark(Vector3 pos)
 	{
-		var gameObject = (GameObject)Instantiate(spark, pos, spark.transform.rotation);
+		var sparkObj = (GameObject)Instantiate(spark, pos, spark.transform.rotation);
 		// Sparks are parented to this object, so they follow it.
-		gameObject.transform.parent = transform;
+		sparkObj.transform.parent = transform;
 	}
 }

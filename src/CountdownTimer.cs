@@ -90,11 +90,11 @@ public class CountdownTimer : MonoBehaviour {
 		int totalSeconds = (int)seconds;
 		int minute = totalSeconds / 60;
 		int second = totalSeconds % 60;
-		int milli = (int)((seconds - totalSeconds) * 100);
+		int hundredths = (int)((seconds - totalSeconds) * 100);
 
 		string minuteS = (minute < 10) ? "0" + minute : "" + minute;
 		string secondS = (second < 10) ? "0" + second : "" + second;
-		string milliS = (milli < 10) ? "0" + milli : "" + milli;
-		return minuteS + ":" + secondS + ":" + milliS;
+		string hundredthsS = (hundredths < 10) ? "0" + hundredths : "" + hundredths;
+		return minuteS + ":" + secondS + ":" + hundredthsS;
 	}
 }

@@ -12,14 +12,14 @@ public class LeaderNode : MonoBehaviour {
     public void setItem(string _username, string rank, string score, int widgetLength)
     {
         this.GetComponent<UIWidget>().width = widgetLength;
-        int i = int.Parse(rank);
-        if (i <= 3)
+        int rankNumber = int.Parse(rank);
+        if (rankNumber <= 3)
         {
-            this.crowns[i - 1].gameObject.SetActive(true);
+            this.crowns[rankNumber - 1].gameObject.SetActive(true);
         }
         else
         {
-            if (i > 20)
+            if (rankNumber > 20)
             {
                 this.label_rank.gameObject.SetActive(false);
                 this.label_rank2.transform.parent.gameObject.SetActive(true);

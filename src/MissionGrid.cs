@@ -376,50 +376,49 @@ public class MissionGrid : MonoBehaviour {
 
         //DAILY mission
 
-        int tempInt = missions.size;
+        int dailyStartIndex = missions.size;
 		// The reward-taken flag is looked up by a constant, not by the node's daily Id, and some
 		// of those constants are career constants.
-		missions.Add(new MissionNode(missions.size-tempInt, "DESTROY 50 NORMAL CARS", 2000, false, hasDailyRewardTaken[DailyOpponentDestroyed], true, DailyNpcDestroyed, 50, missions.size + 1, BOOL_DAILY));
-		missions.Add(new MissionNode(missions.size-tempInt, "DESTROY 200 NORMAL CARS", 6000, false, hasDailyRewardTaken[DailyNpcDestroyed], false, DailyNpcDestroyed, 200, missions.size + 1, BOOL_DAILY));
-		missions.Add(new MissionNode(missions.size-tempInt, "DESTROY 500 NORMAL CARS", 12000, false, hasDailyRewardTaken[DailyComboA], false, DailyNpcDestroyed, 500, missions.size + 1, BOOL_DAILY));
-		missions.Add(new MissionNode(missions.size-tempInt, "DESTROY 1000 NORMAL CARS", 20000, false, hasDailyRewardTaken[DailyComboS], false, DailyNpcDestroyed, 1000, missions.size + 1, BOOL_DAILY));
-		missions.Add(new MissionNode(missions.size - tempInt, "DESTROY 2000 NORMAL CARS", 3, false, hasDailyRewardTaken[Daily4kRank], false, DailyNpcDestroyed, 2000, 0, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size-dailyStartIndex, "DESTROY 50 NORMAL CARS", 2000, false, hasDailyRewardTaken[DailyOpponentDestroyed], true, DailyNpcDestroyed, 50, missions.size + 1, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size-dailyStartIndex, "DESTROY 200 NORMAL CARS", 6000, false, hasDailyRewardTaken[DailyNpcDestroyed], false, DailyNpcDestroyed, 200, missions.size + 1, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size-dailyStartIndex, "DESTROY 500 NORMAL CARS", 12000, false, hasDailyRewardTaken[DailyComboA], false, DailyNpcDestroyed, 500, missions.size + 1, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size-dailyStartIndex, "DESTROY 1000 NORMAL CARS", 20000, false, hasDailyRewardTaken[DailyComboS], false, DailyNpcDestroyed, 1000, missions.size + 1, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "DESTROY 2000 NORMAL CARS", 3, false, hasDailyRewardTaken[Daily4kRank], false, DailyNpcDestroyed, 2000, 0, BOOL_DAILY));
 
-		missions.Add(new MissionNode(missions.size - tempInt, "ACHIEVE BRUTAL COMBO IN A RACE", 5000, false, hasDailyRewardTaken[Daily6kRank], true, DailyComboA, 1, missions.size + 1, BOOL_DAILY));
-		missions.Add(new MissionNode(missions.size - tempInt, "ACHIEVE APOCALIPIC COMBO IN A RACE", 10000, false, hasDailyRewardTaken[DailyNkRank], false, DailyComboS, 1, 0, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "ACHIEVE BRUTAL COMBO IN A RACE", 5000, false, hasDailyRewardTaken[Daily6kRank], true, DailyComboA, 1, missions.size + 1, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "ACHIEVE APOCALIPIC COMBO IN A RACE", 10000, false, hasDailyRewardTaken[DailyNkRank], false, DailyComboS, 1, 0, BOOL_DAILY));
 
-		missions.Add(new MissionNode(missions.size - tempInt, "ACHIEVE A RANK IN RACE (4KM)", 5000, false, hasDailyRewardTaken[DailySpeedReached], true, Daily4kRank, 1, missions.size + 1, BOOL_DAILY));
-		missions.Add(new MissionNode(missions.size - tempInt, "ACHIEVE S RANK IN RACE (4KM)", 10000, false, hasDailyRewardTaken[DailyRocketKilled], false, Daily4kRank, 2, 0, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "ACHIEVE A RANK IN RACE (4KM)", 5000, false, hasDailyRewardTaken[DailySpeedReached], true, Daily4kRank, 1, missions.size + 1, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "ACHIEVE S RANK IN RACE (4KM)", 10000, false, hasDailyRewardTaken[DailyRocketKilled], false, Daily4kRank, 2, 0, BOOL_DAILY));
 
-		missions.Add(new MissionNode(missions.size - tempInt, "ACHIEVE A RANK IN RACE (8KM)", 5000, false, hasDailyRewardTaken[DailyNukeDodge], true, Daily6kRank, 1, missions.size + 1, BOOL_DAILY));
-		missions.Add(new MissionNode(missions.size - tempInt, "ACHIEVE S RANK IN RACE (8KM)", 10000, false, hasDailyRewardTaken[DailyNukeDodge_InOneRace], false, Daily6kRank, 2, 0, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "ACHIEVE A RANK IN RACE (8KM)", 5000, false, hasDailyRewardTaken[DailyNukeDodge], true, Daily6kRank, 1, missions.size + 1, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "ACHIEVE S RANK IN RACE (8KM)", 10000, false, hasDailyRewardTaken[DailyNukeDodge_InOneRace], false, Daily6kRank, 2, 0, BOOL_DAILY));
 
-		missions.Add(new MissionNode(missions.size - tempInt, "ACHIEVE A RANK IN RACE (INFINITE)", 5000, false, hasDailyRewardTaken[DailyMultiplayerPlayed], true, DailyNkRank, 1, missions.size + 1, BOOL_DAILY));
-		missions.Add(new MissionNode(missions.size - tempInt, "ACHIEVE S RANK IN RACE (INFINITE)", 10000, false, hasDailyRewardTaken[DailyWinningStreak], false, DailyNkRank, 2, 0, BOOL_DAILY));
-
-
-		missions.Add(new MissionNode(missions.size - tempInt, "REACH 300 MPH IN A RACE", 2000, false, hasDailyRewardTaken[RankB4K], true, DailySpeedReached, 13410.001f, missions.size + 1, BOOL_DAILY));
-		// The (int) cast drops nothing here, since each of these values is already whole.
-		missions.Add(new MissionNode(missions.size - tempInt, "REACH 400 MPH IN A RACE", 5000, false, hasDailyRewardTaken[RankA4K], false, DailySpeedReached, (int)(17880f), missions.size + 1, BOOL_DAILY));
-		missions.Add(new MissionNode(missions.size - tempInt, "REACH 500 MPH IN A RACE", 10000, false, hasDailyRewardTaken[RankS4K], false, DailySpeedReached, (int)(22350f), missions.size + 1, BOOL_DAILY));
-		missions.Add(new MissionNode(missions.size - tempInt, "REACH 700 MPH IN A RACE", 3, false, hasDailyRewardTaken[RankC6K], false, DailySpeedReached, (int)(31290f), 0, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "ACHIEVE A RANK IN RACE (INFINITE)", 5000, false, hasDailyRewardTaken[DailyMultiplayerPlayed], true, DailyNkRank, 1, missions.size + 1, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "ACHIEVE S RANK IN RACE (INFINITE)", 10000, false, hasDailyRewardTaken[DailyWinningStreak], false, DailyNkRank, 2, 0, BOOL_DAILY));
 
 
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "REACH 300 MPH IN A RACE", 2000, false, hasDailyRewardTaken[RankB4K], true, DailySpeedReached, 13410.001f, missions.size + 1, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "REACH 400 MPH IN A RACE", 5000, false, hasDailyRewardTaken[RankA4K], false, DailySpeedReached, 17880f, missions.size + 1, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "REACH 500 MPH IN A RACE", 10000, false, hasDailyRewardTaken[RankS4K], false, DailySpeedReached, 22350f, missions.size + 1, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "REACH 700 MPH IN A RACE", 3, false, hasDailyRewardTaken[RankC6K], false, DailySpeedReached, 31290f, 0, BOOL_DAILY));
 
-		missions.Add(new MissionNode(missions.size - tempInt, "DESTROY 5 CARS WITH A SINGLE ROCKET", 2500, false, hasDailyRewardTaken[RankB6K], true, DailyRocketKilled, 5, missions.size + 1, BOOL_DAILY));
-		missions.Add(new MissionNode(missions.size - tempInt, "DESTROY 10 CARS WITH A SINGLE ROCKET", 5000, false, hasDailyRewardTaken[RankA6K], false, DailyRocketKilled, 10, missions.size + 1, BOOL_DAILY));
-		missions.Add(new MissionNode(missions.size - tempInt, "DESTROY 15 CARS WITH A SINGLE ROCKET", 10000, false, hasDailyRewardTaken[RankS6K], false, DailyRocketKilled, 15, 0, BOOL_DAILY));
 
-		missions.Add(new MissionNode(missions.size - tempInt, "DODGE 5 NUKES", 10000, false, hasDailyRewardTaken[RankCXK], true, DailyNukeDodge, 5, 0, BOOL_DAILY));
-		missions.Add(new MissionNode(missions.size - tempInt, "DODGE 5 NUKES IN ONE RACE", 2, false, hasDailyRewardTaken[RankBXK], true, DailyNukeDodge_InOneRace, 5, 0, BOOL_DAILY));
 
-		missions.Add(new MissionNode(missions.size - tempInt, "FINISH 1 MULTIPLAYER RACE", 5000, false, hasDailyRewardTaken[RankAXK], true, DailyMultiplayerPlayed, 1, missions.size + 1, BOOL_DAILY));
-		missions.Add(new MissionNode(missions.size - tempInt, "FINISH 5 MULTIPLAYER RACE", 10000, false, hasDailyRewardTaken[RankSXK], false, DailyMultiplayerPlayed, 5, missions.size + 1, BOOL_DAILY));
-		missions.Add(new MissionNode(missions.size - tempInt, "FINISH 20 MULTIPLAYER RACE", 50000, false, hasDailyRewardTaken[ReachSpeed], false, DailyMultiplayerPlayed, 20, 0, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "DESTROY 5 CARS WITH A SINGLE ROCKET", 2500, false, hasDailyRewardTaken[RankB6K], true, DailyRocketKilled, 5, missions.size + 1, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "DESTROY 10 CARS WITH A SINGLE ROCKET", 5000, false, hasDailyRewardTaken[RankA6K], false, DailyRocketKilled, 10, missions.size + 1, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "DESTROY 15 CARS WITH A SINGLE ROCKET", 10000, false, hasDailyRewardTaken[RankS6K], false, DailyRocketKilled, 15, 0, BOOL_DAILY));
 
-		missions.Add(new MissionNode(missions.size - tempInt, "DESTROY 1 OPPONENT PLAYER CAR", 5000, false, hasDailyRewardTaken[RocketDamageCount], true, DailyOpponentDestroyed, 1, missions.size + 1, BOOL_DAILY));
-		missions.Add(new MissionNode(missions.size - tempInt, "DESTROY 5 OPPONENT PLAYER CAR", 10000, false, hasDailyRewardTaken[RocketUsed], false, DailyOpponentDestroyed, 5, missions.size + 1, BOOL_DAILY));
-		missions.Add(new MissionNode(missions.size - tempInt, "DESTROY 10 OPPONENT PLAYER CAR", 20000, false, hasDailyRewardTaken[ShieldUsed], false, DailyOpponentDestroyed, 10, 0, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "DODGE 5 NUKES", 10000, false, hasDailyRewardTaken[RankCXK], true, DailyNukeDodge, 5, 0, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "DODGE 5 NUKES IN ONE RACE", 2, false, hasDailyRewardTaken[RankBXK], true, DailyNukeDodge_InOneRace, 5, 0, BOOL_DAILY));
+
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "FINISH 1 MULTIPLAYER RACE", 5000, false, hasDailyRewardTaken[RankAXK], true, DailyMultiplayerPlayed, 1, missions.size + 1, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "FINISH 5 MULTIPLAYER RACE", 10000, false, hasDailyRewardTaken[RankSXK], false, DailyMultiplayerPlayed, 5, missions.size + 1, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "FINISH 20 MULTIPLAYER RACE", 50000, false, hasDailyRewardTaken[ReachSpeed], false, DailyMultiplayerPlayed, 20, 0, BOOL_DAILY));
+
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "DESTROY 1 OPPONENT PLAYER CAR", 5000, false, hasDailyRewardTaken[RocketDamageCount], true, DailyOpponentDestroyed, 1, missions.size + 1, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "DESTROY 5 OPPONENT PLAYER CAR", 10000, false, hasDailyRewardTaken[RocketUsed], false, DailyOpponentDestroyed, 5, missions.size + 1, BOOL_DAILY));
+		missions.Add(new MissionNode(missions.size - dailyStartIndex, "DESTROY 10 OPPONENT PLAYER CAR", 20000, false, hasDailyRewardTaken[ShieldUsed], false, DailyOpponentDestroyed, 10, 0, BOOL_DAILY));
 
         // Only chain heads are walked; later tiers are reached through childMission.
         foreach (MissionNode node in missions){

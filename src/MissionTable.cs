@@ -7,7 +7,7 @@ public class MissionTable : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		UITable result = GetComponent<UITable>();
+		UITable table = GetComponent<UITable>();
 
 	}
 	

@@ -88,17 +88,17 @@ public class ParticleController : MonoBehaviour
         float carSpeed = owner.updatedSpeed;
 
 
-        foreach (ParticleSystem ps_prefab in tailLight)
+        foreach (ParticleSystem ps in tailLight)
         {
             if (carSpeed < 5)
             {
-                ps_prefab.startSpeed = 0.0f;
+                ps.startSpeed = 0.0f;
             }
             else
             {
                 // Tail-light particles stream backwards faster as speed rises, e.g. speed 50 gives
                 // -38.
-                ps_prefab.startSpeed = carSpeed * -0.8f + 2.0f;
+                ps.startSpeed = carSpeed * -0.8f + 2.0f;
             }
         }
 
@@ -457,12 +457,12 @@ public class ParticleController : MonoBehaviour
             }
             // Rim sparks go backwards faster as speed rises; this needs at least four rim particle
             // systems.
-            float tst = -carSpeed + 15;
+            float rimSparkSpeed = -carSpeed + 15;
 
-            list_rimsparkParticle[0].startSpeed = tst;
-            list_rimsparkParticle[1].startSpeed = tst;
-            list_rimsparkParticle[2].startSpeed = tst;
-            list_rimsparkParticle[3].startSpeed = tst;
+            list_rimsparkParticle[0].startSpeed = rimSparkSpeed;
+            list_rimsparkParticle[1].startSpeed = rimSparkSpeed;
+            list_rimsparkParticle[2].startSpeed = rimSparkSpeed;
+            list_rimsparkParticle[3].startSpeed = rimSparkSpeed;
         }
         else
         {

@@ -61,14 +61,14 @@ public class PhotoCarInit : Photon.MonoBehaviour
         else
         {
             // Height is not sent, so the position is rebuilt with y set to 0.
-            float circlePosX = (float)stream.ReceiveNext();
-            float circlePosZ = (float)stream.ReceiveNext();
+            float posX = (float)stream.ReceiveNext();
+            float posZ = (float)stream.ReceiveNext();
             correctPlayerRot = (Quaternion)stream.ReceiveNext();
             float LogTime = (float)stream.ReceiveNext();
             float oldTime = opponentCar.LogTime;
             opponentCar.LogTime = LogTime;
 
-            opponentCar.updatedPos = new Vector3(circlePosX, 0, circlePosZ);
+            opponentCar.updatedPos = new Vector3(posX, 0, posZ);
             opponentCar.isSpeedBoost = (bool)stream.ReceiveNext();
             opponentCar.isTurboBoost = (bool)stream.ReceiveNext();
             // Read even though it is not stored, so the values after it stay in order.

@@ -196,10 +196,10 @@ public class PhotonMain : Photon.MonoBehaviour
     [RPC]
     public void generateCar(object[] _obj)
     {
-        float distance = (float)_obj[0];
-        Vector3 vector = (Vector3)_obj[1];
+        float speed = (float)_obj[0];
+        Vector3 spawnPos = (Vector3)_obj[1];
 
-        CarGenerator.instance.generateNpcCar_photon(distance, vector);
+        CarGenerator.instance.generateNpcCar_photon(speed, spawnPos);
     }
 
     [RPC]

@@ -275,8 +275,8 @@ public class PlayerTurn:MonoBehaviour {
 		if(speed < 30)
 			speed = 30;
 		
-		float newPos = steeringAngle * speed / 3;
+		float lateralSpeed = steeringAngle * speed / 3;
 		
-		return currentPos + newPos * Time.deltaTime;
+		return currentPos + lateralSpeed * Time.deltaTime;
 	}
 }

@@ -205,12 +205,12 @@ public class PlayerTurnV2 : MonoBehaviour
 
 			if(isSteeringStraight){
 				//(DestinationValue - CurrentValue) / DesiredTime + SlideFactor * CurrentValue
-				float straightPos = steeringAngle * speed / xzSpeedFactor;
+				float currentVelocity = steeringAngle * speed / xzSpeedFactor;
 
 				float curPosX = player.transform.position.x;
 
 				float baseVelocity = (endX - curPosX) / 0.25f;
-				float baseVelocityFactored = baseVelocity + slidefactor * straightPos;
+				float baseVelocityFactored = baseVelocity + slidefactor * currentVelocity;
 
 				steeringAngle = baseVelocityFactored * xzSpeedFactor / speed; 
 
@@ -244,15 +244,15 @@ public class PlayerTurnV2 : MonoBehaviour
 		
 			PlayerCar.instance.anim.SetFloat(ID_CAR_DIRECTION, steeringAngle * 2f);
 
-			float newPos = steeringAngle * speed / xzSpeedFactor;
+			float lateralVelocity = steeringAngle * speed / xzSpeedFactor;
 
 			float curPos = player.transform.position.x;
 
-			if(Mathf.Abs(newPos * 0.25f) >= Mathf.Abs(endX - curPos)){
+			if(Mathf.Abs(lateralVelocity * 0.25f) >= Mathf.Abs(endX - curPos)){
 				isSteeringStraight = true;
 			}
 
-			return  curPos + newPos * Time.deltaTime;
+			return  curPos + lateralVelocity * Time.deltaTime;
 
 	}
 

@@ -19,23 +19,23 @@ public class RayShoot : DamageBase
 		
 		//set defaults
 		RaycastHit rh;
-		GameObject obj=null;
+		GameObject explosionObj=null;
 		// A miss still explodes, at full Range along forward.
 		if(Physics.Raycast ( transform.position , transform.forward ,out rh,Range) )
 		{
 			AimPoint=rh.point;
 			if(Explosion != null)
-				obj=(GameObject) Instantiate ( Explosion , AimPoint, transform.rotation);
+				explosionObj=(GameObject) Instantiate ( Explosion , AimPoint, transform.rotation);
 		}else{
 			AimPoint=transform.position+transform.forward*Range;
 			
 			if(Explosion != null)
-				obj=(GameObject) Instantiate ( Explosion , AimPoint, transform.rotation);
+				explosionObj=(GameObject) Instantiate ( Explosion , AimPoint, transform.rotation);
 		}
 		
-		if(obj)
+		if(explosionObj)
 		{
-			DamageBase dmg_=obj.GetComponent<DamageBase>();
+			DamageBase dmg_=explosionObj.GetComponent<DamageBase>();
 			if(dmg_)
 			{
 				// The explosion gets this shot's targets, sharing the same array.
