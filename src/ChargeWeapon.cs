@@ -14,8 +14,7 @@ public class ChargeWeapon : MonoBehaviour
 			coolDown = 0f;
 		}
 		// Fill ratio runs 0 right after firing up to 1 when ready; coolDown is clamped to 0..5.
-		var num = (coolIncr - coolDown) / coolIncr;
-		fill.fillAmount = num;
+		fill.fillAmount = (coolIncr - coolDown) / coolIncr;
 	}
 
 	public void deployWeapon()

@@ -51,7 +51,7 @@ public class HeatDisplay : MonoBehaviour {
 		label.text = heatLv+string.Empty;
 		if (heatLv < 5) {
 			// Each level needs heatLv*25 EXP, so level 3 fills at 75; heatLv must not be 0 here.
-			fill.fillAmount = ((float)heatEXP) / ((float)heatLv * 25);
+			fill.fillAmount = heatEXP / ((float)heatLv * 25);
 			//color
 			float x = -51.2f * heatLv + 307.2f;
 			fill.color = new Color (1, (x - 51 * fill.fillAmount) / 256, 0);

@@ -317,7 +317,7 @@ public class LeaderGrid : MonoBehaviour {
 
     void addItemToGrid(LeaderBoardEntries entry)
     {
-        GameObject go = (GameObject)MonoBehaviour.Instantiate(Container) as GameObject;
+        GameObject go = (GameObject)MonoBehaviour.Instantiate(Container);
         go.GetComponent<LeaderNode>().setItem( entry.username,entry.rank, entry.score, scrollviewWidth);
 
         this.grid.AddChild(go.transform, 0);
@@ -350,8 +350,7 @@ public class LeaderGrid : MonoBehaviour {
             if (nodeDetail.Length == 3)
             {
                 int currentRank;
-                bool result = int.TryParse(nodeDetail[0], out currentRank);
-                if (result)
+                if (int.TryParse(nodeDetail[0], out currentRank))
                 {
                     entries.Add(new LeaderBoardEntries(nodeDetail[2], nodeDetail[1], nodeDetail[0]));
                 }

@@ -53,9 +53,9 @@ public class StateGauge : MonoBehaviour {
         cpCostLabel.text="COST:" + CpDisplay.getNumberWithCommas(CarInfo.upgradeCost) + "CP";
 
         //hybrid increase fill after decrease
-        fill.width = (int)(5* CarInfo.BaseStates[CarInfo.currentCar].getStat(gauge));
+        fill.width = 5* CarInfo.BaseStates[CarInfo.currentCar].getStat(gauge);
         //hybrid increase min text after decrease temp current
-        tempFill.width = (int)(5 * CarInfo.carStateTemp.getStat(gauge));
+        tempFill.width = 5 * CarInfo.carStateTemp.getStat(gauge);
         contentLabel.text = CarInfo.carStateTemp.getStat(gauge).ToString();
     }
     //update Cp ,tp from here

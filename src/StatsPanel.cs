@@ -51,12 +51,12 @@ public class StatsPanel : MonoBehaviour {
 
 
         fillSpeed.width = CarInfo.BaseStates[car].tailgateAccel * 5;
-        tempSpeed.width = (int)(CarInfo.BaseStates[car].tailgateAccel * 5);
+        tempSpeed.width = CarInfo.BaseStates[car].tailgateAccel * 5;
         fillEngine.width = CarInfo.BaseStates[car].engine * 5;
-        tempEngine.width = (int)(CarInfo.BaseStates[car].engine * 5);
+        tempEngine.width = CarInfo.BaseStates[car].engine * 5;
         fillHealth.width = CarInfo.BaseStates[car].health * 5;
-        tempHealth.width = (int)(CarInfo.BaseStates[car].health * 5);
-        fillNitro.width = (int)(CarInfo.BaseStates[car].nitro * 5);
+        tempHealth.width = CarInfo.BaseStates[car].health * 5;
+        fillNitro.width = CarInfo.BaseStates[car].nitro * 5;
         tempNitro.width = CarInfo.BaseStates[car].nitro * 5;
         //adjust background scale
         if (CarInfo.currentCar == 12) {
@@ -178,8 +178,8 @@ public class StatsPanel : MonoBehaviour {
         } else {
             //ask if puchase here
             if (CarInfo.CarPPCost[CarInfo.currentCar] > 0) {
-                string cpCost = CpDisplay.getNumberWithCommas(CarInfo.CarPPCost[CarInfo.currentCar]) + "PP";
-                unlockPromptPan.onEnter(cpCost);
+                string ppCost = CpDisplay.getNumberWithCommas(CarInfo.CarPPCost[CarInfo.currentCar]) + "PP";
+                unlockPromptPan.onEnter(ppCost);
             } else {
 
                 string sumCost = CpDisplay.getNumberWithCommas(CarInfo.CarPrice[CarInfo.currentCar]) + "CP";

@@ -21,10 +21,8 @@ public class TargetFollower : MonoBehaviour {
         if (target) {
             if (target.position.z < transform.position.z) {  //only when not yet passed the player
 
-                Quaternion TargetRotation = Quaternion.LookRotation(new Vector3(target.position.x, transform.position.y,
+                transform.rotation = Quaternion.LookRotation(new Vector3(target.position.x, transform.position.y,
                     target.position.z) - transform.position);
-
-                transform.rotation = TargetRotation;
             }
             else {
                 transform.rotation = Quaternion.identity;

@@ -20,21 +20,21 @@ public class TimeCounter : MonoBehaviour {
         timeElapsed += Time.deltaTime;
         RaceInfo.raceTime = timeElapsed;
 
-        string minuteS, secondS, millisecondS;
+        string minuteS, secondS, hundredthsS;
 
 
         int totalSeconds = (int)timeElapsed;
         int minute, second;
 
-        second = (int)(totalSeconds % 60);
-        minute = (int)(totalSeconds / 60);
+        second = totalSeconds % 60;
+        minute = totalSeconds / 60;
 
-        int milli = (int)((timeElapsed - (int)timeElapsed) * 100);
+        int hundredths = (int)((timeElapsed - (int)timeElapsed) * 100);
 
-        millisecondS = "" + ((milli < 10) ? "0" + milli : "" + (milli));
+        hundredthsS = "" + ((hundredths < 10) ? "0" + hundredths : "" + (hundredths));
         minuteS = "" + ((minute < 10) ? "0" + minute : "" + (minute));
         secondS = "" + ((second < 10) ? "0" + second : "" + (second));
 
-        mTimeLabel.text = minuteS + ":" + secondS + ":" + millisecondS;
+        mTimeLabel.text = minuteS + ":" + secondS + ":" + hundredthsS;
     }
 }
